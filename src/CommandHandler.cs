@@ -59,38 +59,38 @@ namespace Tallatix.Garmevo.DotNetControls
                     break;
                 // ExportXls maps to ExportType.Excel, not Excel_X.
                 case PrintingSystemCommand.ExportXls:
-                    printControl.ExportToFile(ExportType.Excel, false, null, "");
+                    printControl.ExportToFile((int)ExportType.Excel, false, null, "");
                     printControl.ClosePrintPreviewDialog();
                     printControl.ClosePrintDialog();
                     handled = true;
                     break;
                 case PrintingSystemCommand.ExportCsv:
-                    printControl.ExportToFile(ExportType.Csv, false, null, "");
+                    printControl.ExportToFile((int)ExportType.Csv, false, null, "");
                     printControl.ClosePrintPreviewDialog();
                     printControl.ClosePrintDialog();
                     handled = true;
                     break;
                 case PrintingSystemCommand.ExportTxt:
-                    printControl.ExportToFile(ExportType.Text, false, null, "");
+                    printControl.ExportToFile((int)ExportType.Text, false, null, "");
                     printControl.ClosePrintPreviewDialog();
                     printControl.ClosePrintDialog();
                     handled = true;
                     break;
                 case PrintingSystemCommand.ExportRtf:
-                    printControl.ExportToFile(ExportType.Rtf, false, null, "");
+                    printControl.ExportToFile((int)ExportType.Rtf, false, null, "");
                     printControl.ClosePrintPreviewDialog();
                     printControl.ClosePrintDialog();
                     handled = true;
                     break;
                 case PrintingSystemCommand.ExportPdf:
-                    printControl.ExportToFile(ExportType.Pdf, false, null, "");
+                    printControl.ExportToFile((int)ExportType.Pdf, false, null, "");
                     printControl.ClosePrintPreviewDialog();
                     printControl.ClosePrintDialog();
                     handled = true;
                     break;
                 // ExportGraphic maps to the image export type.
                 case PrintingSystemCommand.ExportGraphic:
-                    printControl.ExportToFile(ExportType.Img, false, null, "");
+                    printControl.ExportToFile((int)ExportType.Img, false, null, "");
                     printControl.ClosePrintPreviewDialog();
                     printControl.ClosePrintDialog();
                     handled = true;

@@ -12,7 +12,6 @@ using System.Reflection;
 using System.Resources;
 using System.Xml;
 using System.Xml.XPath;
-using Tallatix.TtxmlUtility;
 
 namespace Tallatix.Garmevo.DotNetControls
 {

@@ -1309,6 +1309,36 @@ namespace Tallatix.Garmevo.DotNetControls
             return true;
         }
 
+        /// <summary>
+        /// Loads the report XML the host gave and hands its sections to the report object.
+        /// </summary>
+        private void CreatePreviewDocument(string printPreviewData, PrintType printPreviewType)
+        {
+            try
+            {
+                System.Xml.XmlDocument xDoc = new System.Xml.XmlDocument();
+                xDoc.XmlResolver = null;
+                using (StringReader sReader = new StringReader(printPreviewData))
+                {
+                    xDoc.Load(sReader);
+                }
+                PrintPreview.ProcessXmlData(xDoc.DocumentElement.ChildNodes);
+                bReportInitialized = true;
+            }
+            catch (System.Xml.XmlException exception)
+            {
+                Logger.WriteLogEntry(rsManager.GetString("msgError") + "CreatePreviewDocument - " + exception.Message, LoggingLevel.LevelError);
+            }
+        }
+
+        /// <summary>
+        /// Draws a sample line when there is no report object.
+        /// </summary>
+        private static void CreatePrintPreviewSample(BrickGraphics gr)
+        {
+            gr.DrawBrick(new TextBrick { Text = "Druckvorschau", Rect = new RectangleF(0, 0, gr.ClientPageSize.Width, 20) });
+        }
+
         private void printingSystemStartPrint(object sender, PrintDocumentEventArgs e)
         {
             try
