@@ -258,6 +258,7 @@ namespace DevExpress.XtraPrinting
             {
                 AddMarginals(each);
             }
+            printingSystem.OnDocumentChanged();
         }
 
         /// <summary>Starts a page; after the first, the inner page header and detail header come again.</summary>
@@ -348,9 +349,10 @@ namespace DevExpress.XtraPrinting
         internal List<List<string>> TextRows()
         {
             var rows = new List<List<string>>();
+            float top = XtraPageSettings.ToPixels(printingSystem.PageSettings.TopMargin);
             foreach (Page page in Pages.Items)
             {
-                foreach (var row in page.Bricks.OfType<TextBrick>().GroupBy(b => (int)Math.Round(b.Rect.Y)).OrderBy(g => g.Key))
+                foreach (var row in page.Bricks.OfType<TextBrick>().GroupBy(b => (int)Math.Round(b.Marginal ? b.Rect.Y : top + b.Rect.Y * scaleFactor)).OrderBy(g => g.Key))
                 {
                     List<string> texts = row.OrderBy(b => b.Rect.X).Select(b => b.Shown(page.Number, Pages.Count)).ToList();
                     if (texts.Any(t => !string.IsNullOrWhiteSpace(t)))
@@ -434,6 +436,10 @@ namespace DevExpress.XtraPrinting
         }
 
         internal IEnumerable<ICommandHandler> CommandHandlers => commandHandlers;
+
+        internal event EventHandler DocumentChanged;
+
+        internal void OnDocumentChanged() => DocumentChanged?.Invoke(this, EventArgs.Empty);
 
         internal void OnAfterMarginsChange(MarginsChangeEventArgs e) => AfterMarginsChange?.Invoke(this, e);
 

@@ -97,7 +97,23 @@ namespace DevExpress.XtraPrinting.Control
 {
     public class PrintControl : System.Windows.Forms.Control, IPrintControl
     {
-        public PrintingSystem PrintingSystem { get; set; }
+        private PrintingSystem printingSystem;
+
+        public PrintingSystem PrintingSystem
+        {
+            get => printingSystem;
+            set
+            {
+                if (printingSystem != null)
+                {
+                    printingSystem.DocumentChanged -= OnDocumentChanged;
+                }
+                printingSystem = value;
+                printingSystem.DocumentChanged += OnDocumentChanged;
+            }
+        }
+
+        private void OnDocumentChanged(object sender, EventArgs e) => Invalidate();
 
         /// <summary>Offers the command to the added handlers first; what none handles runs here.</summary>
         public void ExecCommand(PrintingSystemCommand command)
