@@ -473,8 +473,8 @@ namespace DevExpress.XtraPrinting
                 int last = printer.ToPage > 0 ? Math.Min(printer.ToPage, Pages.Count) : Pages.Count;
                 printDocument.PrintPage += (sender, e) =>
                 {
-                    e.Graphics.PageUnit = GraphicsUnit.Display;
-                    e.Graphics.ScaleTransform(100f / 96f, 100f / 96f);
+                    // Mono draws on the printer in points, whatever unit the graphics names.
+                    e.Graphics.ScaleTransform(72f / 96f, 72f / 96f);
                     PageRenderer.Draw(e.Graphics, this, page++);
                     e.HasMorePages = page < last;
                 };

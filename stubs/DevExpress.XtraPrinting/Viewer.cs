@@ -46,7 +46,8 @@ namespace DevExpress.XtraPrinting
         {
             RectangleF rect = brick.Rect;
             var visual = brick as VisualBrick;
-            if (visual != null)
+            // White needs no paint on white paper (and Mono's printing graphics misplaces fills).
+            if (visual != null && visual.BackColor.A != 0 && visual.BackColor.ToArgb() != Color.White.ToArgb())
             {
                 using (var back = new SolidBrush(visual.BackColor))
                 {
@@ -57,7 +58,8 @@ namespace DevExpress.XtraPrinting
             if (text != null)
             {
                 using (var fore = new SolidBrush(text.ForeColor))
-                using (var format = new StringFormat(text.StringFormat.FormatFlags) { Trimming = text.StringFormat.Trimming })
+                // NoClip: Mono's printing graphics keeps the clip of a laid-out string for the next ones.
+                using (var format = new StringFormat(text.StringFormat.FormatFlags | StringFormatFlags.NoClip) { Trimming = text.StringFormat.Trimming })
                 {
                     format.Alignment = text.HorzAlignment == HorzAlignment.Center ? StringAlignment.Center
                         : text.HorzAlignment == HorzAlignment.Far ? StringAlignment.Far : StringAlignment.Near;

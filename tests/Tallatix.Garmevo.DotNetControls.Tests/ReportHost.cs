@@ -57,18 +57,18 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
         }
 
         /// <summary>A list report: three columns, a title and the given number of rows.</summary>
-        public static string ListReport(int rows, string title = "Kontoumsätze", string extra = "")
+        public static string ListReport(int rows, string title = "Kontoumsätze", string extra = "", int wideColumns = 0)
         {
             var xml = new StringBuilder("<Report><PageHeader><Row><RowType>1</RowType><PrintRow>1</PrintRow><CenterText>" + title + "</CenterText></Row></PageHeader>");
             xml.Append("<ListInfo><FormatData><DefRowHeight>18</DefRowHeight><HdrHeight>20</HdrHeight><Currency>EUR</Currency></FormatData><Columns>");
-            foreach (string column in new[] { "Datum", "Empfänger", "Betrag" })
+            foreach (string column in new[] { "Datum", "Empfänger", "Betrag" }.Concat(Enumerable.Range(1, wideColumns).Select(i => "S" + i)))
             {
                 xml.Append("<Col><Width>200</Width><UseInExcelOnly>0</UseInExcelOnly><HideColInFlatView>0</HideColInFlatView><ColData>" + column + "</ColData></Col>");
             }
             xml.Append("</Columns></ListInfo><ListviewData><Rows>");
             for (int i = 1; i <= rows; i++)
             {
-                xml.Append("<Row><FormatData><IndentLevel>1</IndentLevel></FormatData><Cells><Cell><CellData>" + i + ".12.2026</CellData></Cell><Cell><CellData>Empfänger " + i + "</CellData></Cell><Cell><CellData>" + i + ",00</CellData></Cell></Cells></Row>");
+                xml.Append("<Row><FormatData><IndentLevel>1</IndentLevel></FormatData><Cells><Cell><CellData>" + i + ".12.2026</CellData></Cell><Cell><CellData>Empfänger " + i + "</CellData></Cell><Cell><CellData>" + i + ",00</CellData></Cell>" + string.Concat(Enumerable.Repeat("<Cell><CellData>x</CellData></Cell>", wideColumns)) + "</Cells></Row>");
             }
             xml.Append("</Rows></ListviewData>" + extra + "<ExtraInfo><ExtraRow>Ende des Berichts</ExtraRow></ExtraInfo></Report>");
             return xml.ToString();
@@ -78,6 +78,7 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
         public static void AnswerNextDialog(Action<Form> answer)
         {
             var timer = new Timer { Interval = 100 };
+            Answering.Add(timer);
             timer.Tick += (sender, e) =>
             {
                 Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
@@ -90,11 +91,15 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
             timer.Start();
         }
 
-        /// <summary>Types the file name into the save dialog and saves.</summary>
+        private static readonly List<Timer> Answering = new List<Timer>();
+
+        /// <summary>Types the file name into the save dialog and saves; then closes the box that
+        /// says that the file cannot be opened here, if one comes.</summary>
         public static void SaveAs(string file) => AnswerNextDialog(dialog =>
         {
             Controls(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
             ((Button)dialog.AcceptButton).PerformClick();
+            AnswerNextDialog(box => box.Close());
         });
 
         public static IEnumerable<Control> Controls(Control parent) =>
@@ -103,6 +108,8 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
         public void Dispose()
         {
             Logger.errorReporting = null;
+            Answering.ForEach(timer => timer.Dispose());
+            Answering.Clear();
             Form.Close();
             Form.Dispose();
         }

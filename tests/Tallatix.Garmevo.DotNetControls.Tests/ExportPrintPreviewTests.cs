@@ -1,0 +1,165 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using DevExpress.XtraPrinting.Preview;
+using Tallatix.Garmevo.DotNetControls;
+using Xunit;
+
+namespace Tallatix.Garmevo.DotNetControls.Tests
+{
+    public class ExportPrintPreviewTests
+    {
+        private static readonly string Folder = Path.Combine(Path.GetTempPath(), "exports-" + Guid.NewGuid());
+
+        private static string ExportThroughDialog(ReportHost host, ExportType type, string file)
+        {
+            Directory.CreateDirectory(Folder);
+            ReportHost.SaveAs(Path.Combine(Folder, file));
+            return host.Control.ExportToFile((int)type, false, null, Folder);
+        }
+
+        [Fact]
+        public void ExportToFileWritesTheReportInEachFormat()
+        {
+            using (var host = new ReportHost(ReportHost.ListReport(50)).Open())
+            {
+                foreach (var export in new[] { Tuple.Create(ExportType.Text, "bericht.txt"), Tuple.Create(ExportType.Rtf, "bericht.rtf"), Tuple.Create(ExportType.Excel_X, "bericht.xlsx"), Tuple.Create(ExportType.Excel, "bericht.xls") })
+                {
+                    Assert.Equal(Folder, ExportThroughDialog(host, export.Item1, export.Item2));
+                    string[] lines = File.ReadAllLines(Path.Combine(Folder, export.Item2));
+                    Assert.Contains(lines, l => l.Replace('\t', ';') == "1.12.2026;Empfänger 1;1,00");
+                }
+                Assert.Equal(Folder, ExportThroughDialog(host, ExportType.Img, "bericht.bmp"));
+                using (var image = Image.FromFile(Path.Combine(Folder, "bericht.bmp")))
+                {
+                    Assert.Equal(2 * 1122, image.Height);
+                }
+                Assert.Equal(Folder, ExportThroughDialog(host, ExportType.Csv, "bericht.csv"));
+                string[] csv = File.ReadAllLines(Path.Combine(Folder, "bericht.csv"), Encoding.Unicode);
+                Assert.Equal("Datum;Empfänger;Betrag", csv[0]);
+                Assert.Equal("1.12.2026;Empfänger 1;1,00", csv[1]);
+
+                string pdf = Path.Combine(Folder, "direkt.pdf");
+                host.Control.ExportToFile((int)ExportType.Pdf, false, pdf, "");
+                Assert.Contains("50.12.2026\tEmpfänger 50\t50,00", File.ReadAllLines(pdf));
+            }
+        }
+
+        [Fact]
+        public void XlsxThroughASecondViewerAsksForTheFile()
+        {
+            using (var host = new ReportHost(ReportHost.ListReport(5)).Open())
+            {
+                Assert.Null(ExportThroughDialog(host, ExportType.SendExcel, "zweiter.xlsx"));
+                Assert.Contains("5.12.2026\tEmpfänger 5\t5,00", File.ReadAllLines(Path.Combine(Folder, "zweiter.xlsx")));
+            }
+        }
+
+        [Fact]
+        public void XlsRefusesAReportWhoseWidestRowReached246Cells()
+        {
+            using (var host = new ReportHost(ReportHost.ListReport(2, wideColumns: 243)).Open())
+            {
+                string caption = null;
+                ReportHost.AnswerNextDialog(box =>
+                {
+                    caption = box.Text;
+                    box.Close();
+                });
+                Assert.Null(host.Control.ExportToFile((int)ExportType.Excel, false, null, ""));
+                Assert.Equal("Fehler: ", caption);
+                Assert.Equal(0, PrintingBaseClass.RetrieveMaxCellCountInRow());
+            }
+        }
+
+        private static string PrintedText(Action print)
+        {
+            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
+            DateTime before = DateTime.Now.AddSeconds(-1);
+            print();
+            for (int i = 0; i < 100; i++)
+            {
+                FileInfo pdf = Directory.Exists(folder) ? new DirectoryInfo(folder).GetFiles("*.pdf").Where(f => f.LastWriteTime >= before).OrderBy(f => f.LastWriteTime).LastOrDefault() : null;
+                if (pdf != null && pdf.Length > 0)
+                {
+                    Thread.Sleep(500);
+                    var pdftotext = Process.Start(new ProcessStartInfo("pdftotext", "-layout \"" + pdf.FullName + "\" -") { RedirectStandardOutput = true, UseShellExecute = false });
+                    return pdftotext.StandardOutput.ReadToEnd();
+                }
+                Thread.Sleep(200);
+            }
+            return "";
+        }
+
+        [Fact]
+        public void PrintPagesPrintsThosePagesOnTheInstalledPrinter()
+        {
+            using (var host = new ReportHost(ReportHost.ListReport(120)).Open())
+            {
+                bool duplex = true;
+                Assert.False(host.Control.CheckPrinterForDuplexAndSetPrinter("PDF", ref duplex));
+                host.Control.SetPrintingToDuplex(false);
+                host.Control.PrintPages(2, 3, 1, false);
+                string text = PrintedText(host.Control.PrintDocument);
+                Assert.Contains("Empfänger 90", text);
+                Assert.DoesNotContain("Empfänger 2 ", text);
+            }
+        }
+
+        [Fact]
+        public void APrintRangeOutsideTheDocumentPrintsAllPages()
+        {
+            using (var host = new ReportHost(ReportHost.ListReport(120)).Open())
+            {
+                host.Control.PrintPages(2, 9, 1, false);
+                string text = PrintedText(() => host.Control.ExportToFile((int)ExportType.SendPdf, false, null, ""));
+                System.Console.WriteLine("TEXT[" + text + "]");
+                Assert.Contains("Empfänger 2 ", text);
+                Assert.Contains("Empfänger 120", text);
+            }
+        }
+
+        [Fact]
+        public void AnUnknownPrinterAnswersFalseAndKeepsThePaper()
+        {
+            using (var host = new ReportHost(ReportHost.ListReport(5)).Open())
+            {
+                bool duplex = false;
+                int paper = 0;
+                Assert.False(host.Control.CheckPrinterForDuplexAndSetPrinter("KeinDrucker", ref duplex));
+                host.Control.RetrivePageType(ref paper);
+                Assert.Equal(9, paper);
+            }
+        }
+
+        [Fact]
+        public void ThePreviewWindowRunsItsToolbarThroughTheControl()
+        {
+            using (var host = new ReportHost(ReportHost.ListReport(5)).Open())
+            {
+                host.Control.OpenPrintPreviewDialog();
+                Form preview = Application.OpenForms.OfType<PrintPreviewFormEx>().Single(f => f.Visible);
+                ToolStripItemCollection buttons = preview.Controls.OfType<ToolStrip>().Single().Items;
+                host.Actions.Clear();
+                buttons["PageSetup"].PerformClick();
+                buttons["Print"].PerformClick();
+                buttons["Save"].PerformClick();
+                Assert.Equal(new[] { PrintDialogActionType.PopHeaderFooterDlg, PrintDialogActionType.PrintDocumentFromPreview }, host.Actions.Select(a => a.CommandId).ToArray());
+
+                Directory.CreateDirectory(Folder);
+                ReportHost.SaveAs(Path.Combine(Folder, "vorschau.txt"));
+                buttons["ExportTxt"].PerformClick();
+                Application.DoEvents();
+                Assert.True(File.Exists(Path.Combine(Folder, "vorschau.txt")));
+                Assert.False(preview.Visible);
+                Assert.Equal(new[] { PrintDialogActionType.PrintingLayoutChanged, PrintDialogActionType.ScaleChanged, PrintDialogActionType.TotalPageNumberChanged, PrintDialogActionType.EnableDlgButtons, PrintDialogActionType.ClosePrintDialog },
+                    host.Actions.Skip(2).Select(a => a.CommandId).ToArray());
+            }
+        }
+    }
+}
