@@ -61,13 +61,13 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
             Logger.errorReporting = (text, level) => logged.Add(new KeyValuePair<string, int>(text, level));
             try
             {
-                new DirectExporting().ExportDocument("<kein xml", (int)ExportType.Csv, false, "");
+                MobileSync.ConvertToSecureString(null, new System.Security.SecureString());
             }
             finally
             {
                 Logger.errorReporting = null;
             }
-            Assert.Contains(logged, l => l.Key.StartsWith("Fehler: CreatePreviewDocument - ") && l.Value == (int)LoggingLevel.LevelError);
+            Assert.Contains(logged, l => l.Key.StartsWith("Fehler: ConvertToSecureString - ") && l.Value == (int)LoggingLevel.LevelWarning);
         }
     }
 }
