@@ -81,7 +81,7 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
             Answering.Add(timer);
             timer.Tick += (sender, e) =>
             {
-                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
                 if (dialog != null)
                 {
                     timer.Dispose();
