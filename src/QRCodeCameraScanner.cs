@@ -110,6 +110,7 @@ namespace Tallatix.Garmevo.DotNetControls
                 {
                     MessageBox.Show("Schließen Sie eine Kamera an, um einen Giro-Code einlesen zu können.", "Giro-Code scannen", MessageBoxButtons.OK);
                     Close();
+                    return;
                 }
                 else if (_touchlessLibManager.Cameras.Count == 1)
                 {
