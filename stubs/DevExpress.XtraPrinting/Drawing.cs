@@ -76,7 +76,7 @@ namespace DevExpress.Utils
 
     public enum VertAlignment { Default, Top, Center, Bottom }
 
-    public enum DefaultBoolean { True, False, Default }
+    public enum DefaultBoolean { True, False }
 
     public class Images
     {

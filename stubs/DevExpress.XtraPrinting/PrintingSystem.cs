@@ -23,19 +23,19 @@ namespace DevExpress.XtraPrinting
 {
     public enum PrintingSystemCommand
     {
-        None, PageSetup, Print, PrintDirect, Save, ZoomPageWidth, FirstPage, LastPage, NextPage, PrevPage,
+        PageSetup, Print, PrintDirect, Save, ZoomPageWidth, FirstPage, LastPage, NextPage, PrevPage,
         ExportXls, ExportXlsx, ExportCsv, ExportTxt, ExportRtf, ExportPdf, ExportGraphic, ShowOptionsPdf, ShowOptionsImage
     }
 
     public enum CommandVisibility { None, All }
 
-    public enum SaveMode { UsingDefaultPath, UsingSaveFileDialog }
+    public enum SaveMode { UsingSaveFileDialog }
 
-    public enum PdfJpegImageQuality { Low, Medium, High }
+    public enum PdfJpegImageQuality { Medium }
 
-    public enum TextExportMode { Value, Text }
+    public enum TextExportMode { Value }
 
-    public enum VerticalContentSplitting { Exact, Smart }
+    public enum VerticalContentSplitting { Smart }
 
     public enum MarginSide { Left, Right, Top, Bottom }
 
