@@ -243,10 +243,13 @@ namespace DevExpress.XtraPrinting
                 return;
             }
             SizeF client = printingSystem.PageSettings.ClientSize;
-            float widest = Areas.Values.SelectMany(a => a).Select(b => b.Value.Right).DefaultIfEmpty(0).Max();
-            if (autoFitToPagesWidth > 0 && widest > 0)
+            if (autoFitToPagesWidth > 0)
             {
-                scaleFactor = Math.Min(1f, autoFitToPagesWidth * client.Width / widest);
+                float widest = Areas.Values.SelectMany(a => a).Select(b => b.Value.Right).DefaultIfEmpty(0).Max();
+                if (widest > 0)
+                {
+                    scaleFactor = Math.Min(1f, autoFitToPagesWidth * client.Width / widest);
+                }
             }
             pageHeight = client.Height / scaleFactor;
             NewPage();
@@ -296,7 +299,7 @@ namespace DevExpress.XtraPrinting
                 }
                 foreach (var brick in row)
                 {
-                    page.Bricks.Add(brick.Key.Clone(new RectangleF(brick.Value.X, top + brick.Value.Y - row.Key, brick.Value.Width, brick.Value.Height)));
+                    page.Bricks.Add(brick.Key.Clone(new RectangleF(brick.Value.X, top, brick.Value.Width, brick.Value.Height)));
                 }
                 bottom = Math.Max(bottom, top + height);
             }
