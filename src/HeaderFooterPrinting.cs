@@ -752,7 +752,7 @@ namespace Tallatix.Garmevo.DotNetControls
                                                     hImgInf.isModified = false;
                                                     hImgInf.isHeaderImg = 0;
                                                     hImgInf.footerImgIndex = iFooterIndex;
-                                                    HFImages[iImgIndex].Tag = hImgInf;
+                                                    HFImages[iFooterIndex].Tag = hImgInf;
                                                     ImageInfo ImgInf = (ImageInfo)HFImages[iImgIndex].Tag;
                                                     ImgInf.footerImgIndex = iFooterIndex;
                                                     HFImages[iImgIndex].Tag = ImgInf;

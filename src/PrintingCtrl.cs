@@ -695,9 +695,8 @@ namespace Tallatix.Garmevo.DotNetControls
                         break;
                 }
 
-                // This stores the full file name chosen in the dialog, not just its folder, and it
-                // is empty when no dialog was confirmed.
-                DirectoryPath = saveFileDialog1.FileName;
+                // This stores the folder that the call returns, null when nothing was saved.
+                DirectoryPath = strFolder;
 
                 // The exported file is opened automatically only after a successful dialog export,
                 // and never for CSV. Otherwise bIsOpenExportedFile opens strFileName, which may be
@@ -987,15 +986,16 @@ namespace Tallatix.Garmevo.DotNetControls
                     // pages-wide setting divided by the scale. For example, fit-to 1 at scale 0.5
                     // gives floor(5 * 1 / 0.5) = 10, and fit-to 2 at scale 1 gives 10.
                     iFitPageWidth = (int)Math.Floor(5d * printingSystem.Document.AutoFitToPagesWidth / printingSystem.Document.ScaleFactor);
-                    // Only the value the original mode depended on is put back. With fit-to
-                    // active, the pages-wide count is restored; with manual scale, the scale
-                    // factor is restored. The fit-to of 1 set above is left in place in that case.
+                    // The original mode is put back. With fit-to active, the pages-wide count is
+                    // restored; with manual scale, fit-to goes back to 0 before the scale factor
+                    // is restored, as a scale is ignored while fit-to is on.
                     if (iFitToPageTemp != 0)
                     {
                         printingSystem.Document.AutoFitToPagesWidth = iFitToPageTemp;
                     }
                     else
                     {
+                        printingSystem.Document.AutoFitToPagesWidth = 0;
                         printingSystem.Document.ScaleFactor = iScaleFactorTemp;
                     }
                 }
@@ -1029,10 +1029,10 @@ namespace Tallatix.Garmevo.DotNetControls
                     {
                         // The column width target is the number of pages wide times the usable
                         // page width, e.g. 2 pages of 700 units gives 1400. -1 turns fit-to off,
-                        // and that value is also stored as AutoFitToPagesWidth.
+                        // which is stored as an AutoFitToPagesWidth of 0.
                         PrintPreview.SetColWidthScalefactor(iFitTo * printingSystem.Graph.ClientPageSize.Width);
                     }
-                    printingSystem.Document.AutoFitToPagesWidth = iFitTo;
+                    printingSystem.Document.AutoFitToPagesWidth = Math.Max(iFitTo, 0);
 
                     PrintPreview.SetReportInCenter(true);
                     // In fit-to mode, the header and footer fonts go back to their original sizes
@@ -1730,9 +1730,8 @@ namespace Tallatix.Garmevo.DotNetControls
             string[] dataList = new string[(int)WaterMarkDataIndex.LastIndex];
             char[] Seperator = { '\t' };
             // The fields are in WaterMarkDataIndex order. GetWatermark adds a space before every
-            // tab, so parsed numbers may carry a trailing space; int.Parse and float.Parse accept
-            // trailing white space by default.
-            dataList = watermarkData.Split(Seperator);
+            // tab, so the trailing spaces are dropped before a field is read.
+            dataList = Array.ConvertAll(watermarkData.Split(Seperator), field => field.TrimEnd(' '));
             Watermark Oldwatermark = new Watermark();
             FontStyle fontStyle = FontStyle.Regular;
             if (dataList[(int)WaterMarkDataIndex.Bold] == "1")
@@ -1775,8 +1774,7 @@ namespace Tallatix.Garmevo.DotNetControls
             Oldwatermark.TextDirection = (DirectionMode)int.Parse(dataList[(int)WaterMarkDataIndex.TextDirection], CultureInfo.CurrentCulture.NumberFormat);
             Oldwatermark.TextTransparency = int.Parse(dataList[(int)WaterMarkDataIndex.TextTransparency], CultureInfo.CurrentCulture.NumberFormat);
             // An image is decoded only when the field holds more than one character, so an empty
-            // or one-character field means no image. GetWatermark writes an empty field as just a
-            // space, and Split keeps that space, so its length is 1 and it is skipped here.
+            // or one-character field means no image.
             if (dataList[(int)WaterMarkDataIndex.ImageAvail].Length != 0
                 && dataList[(int)WaterMarkDataIndex.ImageAvail].Length != 1)
             {

@@ -143,9 +143,8 @@ namespace Tallatix.Garmevo.DotNetControls
                         //catch every tag end for not splitting a tag in two lines
                         if (tagEndCh != char.MinValue && strReturnString[iCount] == tagEndCh)
                         {
-                            // Moves the break to the tag's start; this index is relative to the
-                            // line start, not to the whole string.
-                            iCount = sCurrentCut.LastIndexOf(tagStartCh);
+                            // Moves the break to the tag's start.
+                            iCount = iLineStart + sCurrentCut.LastIndexOf(tagStartCh);
                         }
                         //else we only need whitespaces or tabs between words
                         else if (strReturnString[iCount] != ' ' && strReturnString[iCount] != '\t')
@@ -165,9 +164,8 @@ namespace Tallatix.Garmevo.DotNetControls
                             }
                         }
 
-                        // If the line ends inside an unclosed tag, the break moves back to before
-                        // that tag. For example, a 10-char cut with '<' at 7 shifts the break back
-                        // by 3.
+                        // If the line ends inside an unclosed tag, the break moves back to right
+                        // before that tag. For example, a cut with '<' at 7 breaks before that '<'.
                         if (tagEndCh != char.MinValue && tagStartCh != char.MinValue)
                         {
                             //fetch the start and end index of the html tag
@@ -178,13 +176,8 @@ namespace Tallatix.Garmevo.DotNetControls
                             //if a start and end char are given
                             if (tagStartIdx > tagEndIdx)
                             {
-                                //determine the number of moves we need to shift because of the
-                                //html end character
-                                var numberOfMoves = sCurrentCut.Length - tagStartIdx;
-
-                                //shift the index - since the tag is not rendered we will need
-                                //more iterations
-                                iCount = iCount - (numberOfMoves);
+                                //shift the index to the tag's start
+                                iCount = iLineStart + tagStartIdx;
                             }
                         }
 

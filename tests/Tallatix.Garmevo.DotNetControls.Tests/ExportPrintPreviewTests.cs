@@ -31,6 +31,7 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
                 foreach (var export in new[] { Tuple.Create(ExportType.Text, "bericht.txt"), Tuple.Create(ExportType.Rtf, "bericht.rtf"), Tuple.Create(ExportType.Excel_X, "bericht.xlsx"), Tuple.Create(ExportType.Excel, "bericht.xls") })
                 {
                     Assert.Equal(Folder, ExportThroughDialog(host, export.Item1, export.Item2));
+                    Assert.Equal(Folder, host.Control.DirectoryPath);
                     string[] lines = File.ReadAllLines(Path.Combine(Folder, export.Item2));
                     Assert.Contains(lines, l => l.Replace('\t', ';') == "1.12.2026;Empfänger 1;1,00");
                 }
@@ -56,6 +57,7 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
             using (var host = new ReportHost(ReportHost.ListReport(5)).Open())
             {
                 Assert.Null(ExportThroughDialog(host, ExportType.SendExcel, "zweiter.xlsx"));
+                Assert.Null(host.Control.DirectoryPath);
                 Assert.Contains("5.12.2026\tEmpfänger 5\t5,00", File.ReadAllLines(Path.Combine(Folder, "zweiter.xlsx")));
             }
         }

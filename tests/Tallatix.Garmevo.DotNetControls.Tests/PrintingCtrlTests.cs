@@ -16,6 +16,16 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
             "<LEFTAREA>[Dateiname]</LEFTAREA><CENTERAREA>Kopfzeile</CENTERAREA><RIGHTAREA>[Seite # von #]</RIGHTAREA></HEADER>" +
             "<FOOTER><LEFTAREA>Fußzeile</LEFTAREA><CENTERAREA>[Seite #]</CENTERAREA><RIGHTAREA>[Grafik-0]</RIGHTAREA></FOOTER></HEADERFOOTERROOT>";
 
+        private static string Logo()
+        {
+            string image = Path.Combine(Path.GetTempPath(), "logo-" + Guid.NewGuid() + ".png");
+            new Bitmap(40, 20).Save(image);
+            return image;
+        }
+
+        private static string HeaderLeft(string text, string image = null) =>
+            "<HEADERFOOTERROOT>" + (image == null ? "" : "<IMAGEPATH>" + image + "</IMAGEPATH>") + "<HEADER><FONTINFO><FONTNAME>Arial</FONTNAME><FONTSIZE>10</FONTSIZE></FONTINFO><LEFTAREA>" + text + "</LEFTAREA></HEADER></HEADERFOOTERROOT>";
+
         private static readonly string Watermark = FontFamily.GenericSansSerif.Name + "\t48\t-16777216\t1\t0\t0\t0\t1\t1-2\tENTWURF\t1\t100\t\t32\t0\t2\t10";
 
         [Fact]
@@ -33,11 +43,9 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
         [Fact]
         public void HeaderAndFooterStandOnEveryPageWithPageNumbersAndImages()
         {
-            string image = Path.Combine(Path.GetTempPath(), "logo-" + Guid.NewGuid() + ".png");
-            new Bitmap(40, 20).Save(image);
             using (var host = new ReportHost(ReportHost.ListReport(120)).Open())
             {
-                host.Control.SetHeaderFooter(HeaderFooter.Replace("<FILENAME>", "<IMAGEPATH>" + image + "</IMAGEPATH><FILENAME>"));
+                host.Control.SetHeaderFooter(HeaderFooter.Replace("<FILENAME>", "<IMAGEPATH>" + Logo() + "</IMAGEPATH><FILENAME>"));
                 host.Control.CreatePrintDocument();
                 string[] text = host.ExportedText();
                 Assert.Equal(3, text.Count(l => l.StartsWith(" konten.gmv \tKopfzeile\t Seite: ")));
@@ -57,15 +65,36 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
         }
 
         [Fact]
+        public void HeaderTextWiderThanItsAreaBreaksBetweenWordsAndBeforeAPlaceholder()
+        {
+            using (var host = new ReportHost(ReportHost.ListReport(3)).Open())
+            {
+                foreach (string left in new[] { "Sparkasse Girokonto Kontoauszug 2026", "Konto Girokonto Depot", "Übersicht Bausparvertrag Kontoauszug 2026" })
+                {
+                    host.Control.SetHeaderFooter(HeaderLeft(left + " [Seite #]"));
+                    host.Control.CreatePrintDocument();
+                    string[] header = host.ExportedText().TakeWhile(l => l.Trim() != "Kontoumsätze").ToArray();
+                    Assert.Equal((left + " Seite: 1").Split(' '), string.Join(" ", header).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
+                    Assert.Equal("1", header.Last());
+                }
+                host.Control.SetMargins(250, 250, 100, 100);
+                host.Control.SetHeaderFooter(HeaderLeft("Girokonto[Grafik-0]", Logo()));
+                host.Control.CreatePrintDocument();
+                Assert.Equal(new[] { "Girokonto", "" }, host.ExportedText().TakeWhile(l => l.Trim() != "Kontoumsätze"));
+            }
+        }
+
+        [Fact]
         public void ATopMarginChangeRebuildsTheDocumentAndTellsTheHost()
         {
             using (var host = new ReportHost(ReportHost.ListReport(120)).Open())
             {
-                host.Control.SetHeaderFooter(HeaderFooter);
+                host.Control.SetHeaderFooter(HeaderFooter.Replace("<FILENAME>", "<IMAGEPATH>" + Logo() + "</IMAGEPATH><FILENAME>").Replace("Kopfzeile", "[Grafik-0]"));
                 host.Actions.Clear();
                 host.Control.SetMargins(100, 100, 600, 100);
                 Assert.Contains(host.Actions, a => a.CommandId == PrintDialogActionType.EnableLayoutButton);
                 Assert.Equal(6, host.Last(PrintDialogActionType.TotalPageNumberChanged));
+                Assert.Empty(host.Logged);
             }
         }
 
@@ -78,6 +107,7 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
                 string shown = host.Control.PopWaterMarkDlg(Watermark, true, ref modified);
                 Assert.Equal(Watermark.Split('\t'), shown.Split('\t').Take(17).Select(f => f.Trim()));
                 Assert.False(modified);
+                Assert.Equal(shown, host.Control.PopWaterMarkDlg(shown, true, ref modified));
                 Assert.Contains(host.Actions, a => a.CommandId == PrintDialogActionType.PopHeaderFooterDlg);
                 Assert.Equal("", host.Control.PopWaterMarkDlg(Watermark, false, ref modified));
             }
@@ -120,6 +150,7 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
                 Assert.Equal(5, host.Last(PrintDialogActionType.TotalPageNumberChanged));
                 host.Control.PrintPortrait();
                 host.Control.ScaleChange(50);
+                host.Control.CalMaxPageWidth();
                 host.Control.CreatePrintDocument();
                 Assert.Equal(2, host.Last(PrintDialogActionType.TotalPageNumberChanged));
                 Assert.Equal(50f, host.Actions.Last(a => a.CommandId == PrintDialogActionType.ScaleChanged).ScaleValue);
@@ -127,6 +158,10 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
                 host.Control.CreatePrintDocument();
                 Assert.Equal(100f, host.Actions.Last(a => a.CommandId == PrintDialogActionType.ScaleChanged).ScaleValue);
                 Assert.Equal(10, host.Control.CalMaxPageWidth());
+                host.Control.FitTo(-1);
+                int fitToOff = host.Control.CalMaxPageWidth();
+                host.Control.DefaultFitTo(0);
+                Assert.Equal(host.Control.CalMaxPageWidth(), fitToOff);
             }
         }
 
