@@ -1126,9 +1126,8 @@ namespace Tallatix.Garmevo.DotNetControls
 
 									if(IsExcelExport)
 									{
-										ExcelRow	= new TableRow();
-										// In Excel a new TableRow is created for each area, so
-										// only the last area's brick reaches the added row.
+										// In Excel one TableRow holds the bricks of all areas.
+										if(null == ExcelRow) ExcelRow	= new TableRow();
 										ExcelRow.Bricks.Add(CreateTextBrick(kReportInfo[iCount],ref fLVExcelCol));
 									}
 									else
@@ -1163,6 +1162,16 @@ namespace Tallatix.Garmevo.DotNetControls
 							}
 							fYCord += fLVExcelCol;
 						}
+						else
+						{
+							// A hidden row's areas are reset too, so its text is not drawn in the
+							// next visible row.
+							for(int iCount=0;iCount<ciNoHdrArea;iCount++)
+							{
+								kReportInfo[iCount].cellText	= "";
+								isHavingValue[iCount] = false;
+							}
+						}
 						if(IsExcelExport && null != ExcelRow)
 						{
 							ReportHeaderTable.Rows.Add(ExcelRow);
@@ -1195,11 +1204,6 @@ namespace Tallatix.Garmevo.DotNetControls
 			XmlNodeList FooterInfo = ExtaInfoData;
 			try
 			{
-				if(null == FooterInfo)
-				{
-					return;
-				}
-
 				// Draw the columns footer 
 				BrickData objLVAreaAttrib = SetDefaultBrickData();
 				objLVAreaAttrib.Width		= iTotalScaledColumnWidth;
@@ -1230,6 +1234,10 @@ namespace Tallatix.Garmevo.DotNetControls
 				}
 
 				objLVAreaAttrib.yCord		= iFooterRowHeight;
+				if(null == FooterInfo)
+				{
+					return;
+				}
 				
 				foreach (XmlNode xmlMemberNode in FooterInfo)
 				{										
@@ -1752,9 +1760,13 @@ namespace Tallatix.Garmevo.DotNetControls
 				{
 					XmlNodeList RowInfo = xmlMemberNode.ChildNodes;
 
-					CellDataInfo				= SetDefaultBrickData();
-					CellDataInfo.Height			= defaultPreviewData.rowHeight;
-					CellDataInfo.CellFont		= GetHeaderFont();
+					// A child row that is merged into its parent keeps the parent's format.
+					if(false == bChildFlag)
+					{
+						CellDataInfo				= SetDefaultBrickData();
+						CellDataInfo.Height			= defaultPreviewData.rowHeight;
+						CellDataInfo.CellFont		= GetHeaderFont();
+					}
 
 					foreach (XmlNode node in RowInfo)
 					{
@@ -2174,9 +2186,9 @@ namespace Tallatix.Garmevo.DotNetControls
 						}
 						else
 						{		
-							// The right area brick is placed after the left area width, measured
-							// from the centred page start.
-							eaBrick = gr.DrawBrick(eaBrick, new RectangleF(((float)iPageXCord + fRowWidth), 
+							// The right area brick ends at the table's right edge, measured from
+							// the centred page start.
+							eaBrick = gr.DrawBrick(eaBrick, new RectangleF(((float)iPageXCord + iTotalScaledColumnWidth - fRowWidth1), 
 							eaBrick.Rect.Y,eaBrick.Rect.Width,eaBrick.Rect.Height));	
 							eaBrick.Separable = true;
 						}
@@ -2643,7 +2655,7 @@ namespace Tallatix.Garmevo.DotNetControls
 
 					XmlNodeList CellInfo = xmlMemberNode.ChildNodes;
 					// Create a space before the string to create a tree effect
-					if( iCurPrintCol == defaultPreviewData.displayColId && 
+					if(!defaultPreviewData.bIsFlatList && iCurPrintCol == defaultPreviewData.displayColId && 
 						iIndentationLevel > 1)
 					{
 						// In Excel report documents, indentation is added as leading padding

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using DevExpress.XtraPrinting;
 using DevExpress.XtraPrinting.Preview;
 using Tallatix.Garmevo.DotNetControls;
 using Xunit;
@@ -48,6 +49,33 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
                 string pdf = Path.Combine(Folder, "direkt.pdf");
                 host.Control.ExportToFile((int)ExportType.Pdf, false, pdf, "");
                 Assert.Contains("50.12.2026\tEmpfänger 50\t50,00", File.ReadAllLines(pdf));
+            }
+        }
+
+        [Fact]
+        public void ExcelExportKeepsEveryHeaderAreaTheFooterRowAndTheMergedRowsFormat()
+        {
+            using (var host = new ReportHost(ReportHost.Statement).Open())
+            {
+                Assert.Equal(Folder, ExportThroughDialog(host, ExportType.Excel, "konto.xls"));
+                string[] lines = File.ReadAllLines(Path.Combine(Folder, "konto.xls"));
+                Assert.Equal("Konto 4711\tStand 31.12.", lines[0]);
+                Assert.Contains("Miete\tMonate: JanuarFebruar\t\t900,00", lines);
+                Assert.Equal("Summe\t\t\t1.000,00", lines.Last());
+                TextBrick merged = host.TextBricks().Single(b => b.Text == "Monate: JanuarFebruar");
+                Assert.Equal(Color.Red, merged.ForeColor);
+                Assert.Equal(Color.FromArgb(192, 192, 192), merged.BackColor);
+                Assert.Equal(30, merged.Rect.Height);
+            }
+        }
+
+        [Fact]
+        public void CsvOfAReportDocumentWritesAGroupRowWithoutIndentation()
+        {
+            using (var host = new ReportHost(ReportHost.Statement).Open(PrintType.Report))
+            {
+                Assert.Equal(Folder, ExportThroughDialog(host, ExportType.Csv, "konto.csv"));
+                Assert.Equal("Gruppe Lebensmittel;5,00", File.ReadAllLines(Path.Combine(Folder, "konto.csv"), Encoding.Unicode)[1]);
             }
         }
 

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using DevExpress.XtraPrinting;
 using Tallatix.Garmevo.DotNetControls;
 using Xunit;
 
@@ -19,6 +21,23 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
                 Assert.Equal("Datum\tEmpfänger\tBetrag", text[1]);
                 Assert.Equal("1.12.2026\tEmpfänger 1\t1,00", text[2]);
                 Assert.Equal("Ende des Berichts", text.Last());
+            }
+        }
+
+        [Fact]
+        public void HeaderRowsTotalRowAndColumnFooterStandWhereTheReportPutsThem()
+        {
+            using (var host = new ReportHost(ReportHost.Statement).Open())
+            {
+                string[] text = host.ExportedText();
+                Assert.Equal("Konto 4711\tStand 31.12.", text[0]);
+                Assert.Equal("Summe\t\t\t1.000,00", text.Last());
+                List<TextBrick> bricks = host.TextBricks();
+                float left = bricks.Single(b => b.Text == "Kategorie").Rect.X;
+                TextBrick date = bricks.Single(b => b.Text == "Stand 31.12.");
+                Assert.Equal(new[] { left + 200, 200 }, new[] { date.Rect.X, date.Rect.Width });
+                TextBrick amount = bricks.Single(b => b.Text == "1,00");
+                Assert.Equal(new[] { left + 300, 100 }, new[] { amount.Rect.X, amount.Rect.Width });
             }
         }
     }

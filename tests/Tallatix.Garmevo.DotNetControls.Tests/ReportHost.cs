@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
+using DevExpress.XtraPrinting;
 using Tallatix.Garmevo.DotNetControls;
 
 namespace Tallatix.Garmevo.DotNetControls.Tests
@@ -36,10 +37,10 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
         }
 
         /// <summary>The host's first steps: initialize and open the list report.</summary>
-        public ReportHost Open()
+        public ReportHost Open(PrintType type = PrintType.ListView)
         {
-            Control.InitializeDocument(PrintType.ListView);
-            Control.OpenDocument(PrintType.ListView, true);
+            Control.InitializeDocument(type);
+            Control.OpenDocument(type, true);
             Application.DoEvents();
             return this;
         }
@@ -55,6 +56,33 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
             File.Delete(file);
             return lines;
         }
+
+        /// <summary>The text bricks of the document as it is now, with their places on the pages.</summary>
+        public List<TextBrick> TextBricks() =>
+            Control.printControl.PrintingSystem.Pages.Cast<Page>().SelectMany(page => page.Cast<Brick>()).OfType<TextBrick>().ToList();
+
+        private static string Cells(params string[] texts) =>
+            "<Cells>" + string.Concat(texts.Select(text => "<Cell><CellData>" + text + "</CellData></Cell>")) + "</Cells>";
+
+        /// <summary>A statement on four columns 100 wide: a hidden title and a two-area report header
+        /// row, a group row, a parent row with two children merged into its second cell in Excel,
+        /// a total row (left area 100, right area 100 aligned right) and a column footer; no
+        /// ExtraInfo section.</summary>
+        public static readonly string Statement =
+            "<Report><PageHeader><Row><RowType>1</RowType><PrintRow>0</PrintRow><CenterText>Umsatzliste</CenterText></Row>" +
+            "<Row><RowType>0</RowType><PrintRow>1</PrintRow><LeftText>Konto 4711</LeftText><RightText>Stand 31.12.</RightText></Row></PageHeader>" +
+            "<ListInfo><FormatData><DefRowHeight>18</DefRowHeight><HdrHeight>20</HdrHeight><IndentWidth>20</IndentWidth><MaxIndentLevel>3</MaxIndentLevel><DisplayColID>0</DisplayColID>" +
+            "<TotalRowInfo><LeftAreaWidth>100</LeftAreaWidth><LeftAlignment>0</LeftAlignment><LeftTextAlignment>0</LeftTextAlignment><RightAreaWidth>100</RightAreaWidth><RightAlignment>2</RightAlignment><RightTextAlignment>2</RightTextAlignment></TotalRowInfo>" +
+            "</FormatData><Columns>" +
+            string.Concat(new[] { "Kategorie", "Text", "Info", "Betrag" }.Select((column, i) => "<Col><Width>96</Width><UseInExcelOnly>0</UseInExcelOnly><HideColInFlatView>0</HideColInFlatView><ColData>" + column + "</ColData><FooterData>" + (i == 0 ? "Summe" : i == 3 ? "1.000,00" : "") + "</FooterData></Col>")) +
+            "</Columns></ListInfo><ListviewData><Rows>" +
+            "<Row><FormatData><IndentLevel>2</IndentLevel><GroupRow>1</GroupRow></FormatData>" + Cells("Gruppe Lebensmittel", "", "", "5,00") + "</Row>" +
+            "<Row><FormatData><IndentLevel>1</IndentLevel><RowType>1</RowType><NoChildRow>2</NoChildRow><Color>9</Color><RowBkColor>12632256</RowBkColor><RowHeight>30</RowHeight></FormatData>" +
+            "<Cells><Cell><CellData>Miete</CellData></Cell><Cell><CellData>Monate: </CellData><Format><CellType>1</CellType></Format></Cell><Cell><CellData></CellData></Cell><Cell><CellData>900,00</CellData></Cell></Cells></Row>" +
+            "<Row><FormatData><IndentLevel>1</IndentLevel><RowType>2</RowType></FormatData>" + Cells("Januar") + "</Row>" +
+            "<Row><FormatData><IndentLevel>1</IndentLevel><RowType>2</RowType></FormatData>" + Cells("Februar") + "</Row>" +
+            "<Row><FormatData><IndentLevel>1</IndentLevel><TotalRow>1</TotalRow></FormatData>" + Cells("Summe", "", "1,00", "") + "</Row>" +
+            "</Rows></ListviewData></Report>";
 
         /// <summary>A list report: three columns, a title and the given number of rows.</summary>
         public static string ListReport(int rows, string title = "Kontoumsätze", string extra = "", int wideColumns = 0)
