@@ -324,11 +324,13 @@ namespace Tallatix.Garmevo.DotNetControls
                                     case "FontInfo":
                                         Color tempColor = defaultPreviewData.fontColor;
                                         tempFont = GetFontInfo(formatDataNode, ref tempColor);
-                                        // A FontInfo colour applies to all three areas. Its font
-                                        // only becomes the base for later L/C/R FontStyle entries
-                                        // and is not applied directly.
+                                        // A FontInfo font and colour apply to all three areas. Its
+                                        // font is also the base for later L/C/R FontStyle entries.
                                         for (int i = 0; i < ciNoHdrArea; i++)
+                                        {
                                             brkData[i].ForeColor=tempColor;
+                                            font[i] = tempFont;
+                                        }
                                         break;
                                 }
                             }
@@ -708,10 +710,11 @@ namespace Tallatix.Garmevo.DotNetControls
                                             if (pageBrick == 1)
                                             {
                                                 DevExpress.XtraPrinting.PageInfoTextBrick pgBrk = new DevExpress.XtraPrinting.PageInfoTextBrick();
-                                                // This uses the row height reached so far in the
-                                                // row, so a counter cell placed first starts with
-                                                // height 0.
-                                                pgBrk.Rect = new RectangleF(0, 0, brktemp.Width, row_height);
+                                                // The counter is as high as its cell's text, and the
+                                                // row is at least that high.
+                                                pgBrk.Rect = new RectangleF(0, 0, brktemp.Width, brktemp.Height);
+                                                if (row_height < brktemp.Height)
+                                                    row_height = brktemp.Height;
                                                 pgBrk.PageInfo = PageInfo.NumberOfTotal;
                                                 pgBrk.Format = "{0} von {1}";
                                                 pgBrk.Sides = BorderSide.None;

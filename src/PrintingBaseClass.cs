@@ -783,13 +783,12 @@ namespace Tallatix.Garmevo.DotNetControls
                         cBrickData.brickData.BorderSide = BorderSide.None;
                         if (cBrickData.TopBorder != PrintingBaseClass.BasicBorderStyle.None)
                         {
-                            // If both rules are set, Bottom replaces Top, because each assignment
-                            // overwrites the side instead of adding to it.
+                            // If both rules are set, the cell gets both sides.
                             cBrickData.brickData.BorderSide = BorderSide.Top;
                         }
                         if (cBrickData.BottomBorder != PrintingBaseClass.BasicBorderStyle.None)
                         {
-                            cBrickData.brickData.BorderSide = BorderSide.Bottom;
+                            cBrickData.brickData.BorderSide |= BorderSide.Bottom;
                         }
                     }
 
@@ -839,6 +838,8 @@ namespace Tallatix.Garmevo.DotNetControls
 
                         //pad left spaces so perfectly displayed in excel
                         modTBrkData.cellText = modTBrkData.cellText.PadLeft(cBrickData.iNoLeftPaddingChar + modTBrkData.cellText.Length, ' ');
+                        // The text brick below is made from cBrickData.brickData, so it gets the prefix too.
+                        cBrickData.brickData.cellText = modTBrkData.cellText;
 
                         // The cell is now treated as text only, so the centred-image layout below
                         // is skipped for it.
@@ -953,9 +954,8 @@ namespace Tallatix.Garmevo.DotNetControls
                     modTBrkData.Width = fTextWidth;
 
                     // With images or a tree marker to its left, the text brick drops its left
-                    // border so the cell reads as one box. Any value other than -1 counts as a
-                    // marker here.
-                    if (cBrickData.ImageList != null && cBrickData.ImageList.Count != 0 || modTBrkData.treeImageIndex != -1)
+                    // border so the cell reads as one box.
+                    if (cBrickData.ImageList != null && cBrickData.ImageList.Count != 0 || modTBrkData.treeImageIndex == ICON_BTN_TREE_PLUS || modTBrkData.treeImageIndex == ICON_BTN_TREE_MINUS)
                     {
                         modTBrkData.BorderSide = PrintingBaseClass.RemoveLeftBorder(cBrickData.brickData.BorderSide);
                     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -14,8 +15,10 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
 
         private static readonly string Document =
             "<Steuerformular><FormatData>" + Font + "<RowHeight>16</RowHeight></FormatData>" +
-            "<ReportHeader><FormatData>" + Font + "</FormatData><HdrRow><LeftText>Anlage KAP</LeftText><CenterText>2026</CenterText><RightText>Max Mustermann</RightText></HdrRow></ReportHeader>" +
-            "<PageHeader><FormatData>" + Font + "</FormatData><HdrRow><Cells><Cell><CellData>Steuernummer 12/345/67890</CellData></Cell><Cell><CellData>x</CellData><FormatData>1</FormatData></Cell></Cells></HdrRow></PageHeader>" +
+            "<ReportHeader><FormatData>" + Font.Replace("Arial", "Times New Roman").Replace(">9<", ">14<").Replace("Normal", "Bold") + "</FormatData>" +
+            "<HdrRow><LeftText>Anlage KAP</LeftText><CenterText>Steuerjahr 2026</CenterText><CFontStyle>Italic</CFontStyle><RightText>Jürgen Mustermann</RightText></HdrRow></ReportHeader>" +
+            "<PageHeader><FormatData>" + Font + "</FormatData><HdrRow><Cells><Cell><CellData>x</CellData><FormatData>1</FormatData></Cell></Cells></HdrRow>" +
+            "<HdrRow><Cells><Cell><CellData>Steuernummer 12/345/67890</CellData></Cell></Cells></HdrRow></PageHeader>" +
             "<ColumnHeader><HdrRow><ColmnHdrFormat>" + Font + "</ColmnHdrFormat><Columns>" +
             "<Col><ColumnData>Zeile</ColumnData><ColumnFormat><Width>1</Width><Alignment>Left</Alignment></ColumnFormat></Col>" +
             "<Col><ColumnData>Bezeichnung</ColumnData><ColumnFormat><Width>4</Width><Alignment>Left</Alignment></ColumnFormat></Col>" +
@@ -30,6 +33,34 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
         private static string[] Fields(string file) =>
             File.ReadAllLines(file).Select(l => string.Join(";", l.Split('\t').Select(f => f.Trim()).Where(f => f != ""))).ToArray();
 
+        /// <summary>The heights of the texts on the first line of a page, left to right.</summary>
+        private static List<int> FirstLineHeights(Bitmap page)
+        {
+            Func<int, int, bool> ink = (x, y) => page.GetPixel(x, y).GetBrightness() < 0.5f;
+            Func<int, bool> inkRow = y => Enumerable.Range(0, page.Width).Any(x => ink(x, y));
+            int top = Enumerable.Range(0, page.Height).First(inkRow);
+            int bottom = Enumerable.Range(top, page.Height - top).First(y => !inkRow(y));
+            var heights = new List<int>();
+            int runTop = int.MaxValue, runBottom = -1, blank = 0;
+            for (int x = 0; x < page.Width; x++)
+            {
+                int[] rows = Enumerable.Range(top, bottom - top).Where(y => ink(x, y)).ToArray();
+                if (rows.Length > 0)
+                {
+                    runTop = Math.Min(runTop, rows.First());
+                    runBottom = Math.Max(runBottom, rows.Last());
+                    blank = 0;
+                }
+                else if (++blank == 20 && runBottom >= 0)
+                {
+                    heights.Add(runBottom - runTop + 1);
+                    runTop = int.MaxValue;
+                    runBottom = -1;
+                }
+            }
+            return heights;
+        }
+
         [Fact]
         public void ExportDocumentWritesTheTaxFormInOrder()
         {
@@ -41,7 +72,7 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
             }
             Assert.Equal(new[]
             {
-                "Anlage KAP;2026;Max Mustermann", "Steuernummer 12/345/67890;1 von 1", "Zeile;Bezeichnung;Betrag",
+                "Anlage KAP;Steuerjahr 2026;Jürgen Mustermann", "1 von 1", "Steuernummer 12/345/67890", "Zeile;Bezeichnung;Betrag",
                 "7;Kapitalerträge;1.234,56", "12;Sparer-Pauschbetrag;1.000,00", "Erstellt mit Garmevo"
             }, Fields(file));
         }
@@ -62,6 +93,16 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
                 if (format.Key != ExportType.Img)
                 {
                     Assert.Contains("Sparer-Pauschbetrag", File.ReadAllText(file));
+                }
+                else
+                {
+                    // The report header's three areas are drawn in its FontInfo font, so their texts are equally high.
+                    using (var page = new Bitmap(file))
+                    {
+                        List<int> heights = FirstLineHeights(page);
+                        Assert.Equal(3, heights.Count);
+                        Assert.True(heights.Max() - heights.Min() <= 2, string.Join(", ", heights));
+                    }
                 }
             }
         }

@@ -60,12 +60,13 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
                 Assert.Equal(Folder, ExportThroughDialog(host, ExportType.Excel, "konto.xls"));
                 string[] lines = File.ReadAllLines(Path.Combine(Folder, "konto.xls"));
                 Assert.Equal("Konto 4711\tStand 31.12.", lines[0]);
-                Assert.Contains("Miete\tMonate: JanuarFebruar\t\t900,00", lines);
+                Assert.Contains(" + Miete\tMonate: JanuarFebruar\t\t900,00", lines);
                 Assert.Equal("Summe\t\t\t1.000,00", lines.Last());
                 TextBrick merged = host.TextBricks().Single(b => b.Text == "Monate: JanuarFebruar");
                 Assert.Equal(Color.Red, merged.ForeColor);
                 Assert.Equal(Color.FromArgb(192, 192, 192), merged.BackColor);
                 Assert.Equal(30, merged.Rect.Height);
+                Assert.Equal(BorderSide.Top | BorderSide.Bottom, host.TextBricks().Single(b => b.Text == "900,00").Sides);
             }
         }
 

@@ -38,6 +38,9 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
                 Assert.Equal(new[] { left + 200, 200 }, new[] { date.Rect.X, date.Rect.Width });
                 TextBrick amount = bricks.Single(b => b.Text == "1,00");
                 Assert.Equal(new[] { left + 300, 100 }, new[] { amount.Rect.X, amount.Rect.Width });
+                Assert.Equal(BorderSide.All, bricks.Single(b => b.Text == "Kategorie").Sides);
+                Assert.Equal(BorderSide.Left, bricks.First(b => b.Text == "Summe").Sides);
+                Assert.False(bricks.Single(b => b.Text == "Miete").Sides.HasFlag(BorderSide.Left));
             }
         }
     }

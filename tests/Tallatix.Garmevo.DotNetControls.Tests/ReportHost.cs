@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -30,6 +31,10 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
                 if (e.CommandId == PrintDialogActionType.GetPrintPreviewData)
                 {
                     e.PrintPreviewInfo = ReportXml;
+                }
+                if (e.CommandId == PrintDialogActionType.GetIconBitmap)
+                {
+                    e.HandleBitmap = new Bitmap(9, 9).GetHbitmap();
                 }
                 OnAction(e);
             };
@@ -65,8 +70,8 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
             "<Cells>" + string.Concat(texts.Select(text => "<Cell><CellData>" + text + "</CellData></Cell>")) + "</Cells>";
 
         /// <summary>A statement on four columns 100 wide: a hidden title and a two-area report header
-        /// row, a group row, a parent row with two children merged into its second cell in Excel,
-        /// a total row (left area 100, right area 100 aligned right) and a column footer; no
+        /// row, a group row, a parent row with a tree marker and two children merged into its
+        /// second cell in Excel, an amount with a rule above and below, a total row (left area 100, right area 100 aligned right) and a column footer; no
         /// ExtraInfo section.</summary>
         public static readonly string Statement =
             "<Report><PageHeader><Row><RowType>1</RowType><PrintRow>0</PrintRow><CenterText>Umsatzliste</CenterText></Row>" +
@@ -78,7 +83,8 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
             "</Columns></ListInfo><ListviewData><Rows>" +
             "<Row><FormatData><IndentLevel>2</IndentLevel><GroupRow>1</GroupRow></FormatData>" + Cells("Gruppe Lebensmittel", "", "", "5,00") + "</Row>" +
             "<Row><FormatData><IndentLevel>1</IndentLevel><RowType>1</RowType><NoChildRow>2</NoChildRow><Color>9</Color><RowBkColor>12632256</RowBkColor><RowHeight>30</RowHeight></FormatData>" +
-            "<Cells><Cell><CellData>Miete</CellData></Cell><Cell><CellData>Monate: </CellData><Format><CellType>1</CellType></Format></Cell><Cell><CellData></CellData></Cell><Cell><CellData>900,00</CellData></Cell></Cells></Row>" +
+            "<Cells><Cell><CellData>Miete</CellData><Format><TreeIcon>31</TreeIcon></Format></Cell><Cell><CellData>Monate: </CellData><Format><CellType>1</CellType></Format></Cell><Cell><CellData></CellData></Cell>" +
+            "<Cell><CellData>900,00</CellData><Format><CellBorders>1</CellBorders><CellBorderTopStyle>0</CellBorderTopStyle><CellBorderBtmStyle>1</CellBorderBtmStyle></Format></Cell></Cells></Row>" +
             "<Row><FormatData><IndentLevel>1</IndentLevel><RowType>2</RowType></FormatData>" + Cells("Januar") + "</Row>" +
             "<Row><FormatData><IndentLevel>1</IndentLevel><RowType>2</RowType></FormatData>" + Cells("Februar") + "</Row>" +
             "<Row><FormatData><IndentLevel>1</IndentLevel><TotalRow>1</TotalRow></FormatData>" + Cells("Summe", "", "1,00", "") + "</Row>" +
