@@ -1142,12 +1142,6 @@ namespace Tallatix.Garmevo.DotNetControls
 
 										fXCord +=  kReportInfo[iCount].Width;
 									}
-									// Area data is reset after drawing, so the next header row
-									// starts empty.
-									kReportInfo[iCount].cellText	= "";
-									kReportInfo[iCount].TextExtent	= new SizeF(0,0);
-									kReportInfo[iCount].Width		= 0;
-									isHavingValue[iCount] = false;
 								}
 							}
 							if(IsExcelExport)
@@ -1162,15 +1156,14 @@ namespace Tallatix.Garmevo.DotNetControls
 							}
 							fYCord += fLVExcelCol;
 						}
-						else
+						// Area data is reset after every row, drawn or hidden, so the next header
+						// row starts empty.
+						for(int iCount=0;iCount<ciNoHdrArea;iCount++)
 						{
-							// A hidden row's areas are reset too, so its text is not drawn in the
-							// next visible row.
-							for(int iCount=0;iCount<ciNoHdrArea;iCount++)
-							{
-								kReportInfo[iCount].cellText	= "";
-								isHavingValue[iCount] = false;
-							}
+							kReportInfo[iCount].cellText	= "";
+							kReportInfo[iCount].TextExtent	= new SizeF(0,0);
+							kReportInfo[iCount].Width		= 0;
+							isHavingValue[iCount] = false;
 						}
 						if(IsExcelExport && null != ExcelRow)
 						{
