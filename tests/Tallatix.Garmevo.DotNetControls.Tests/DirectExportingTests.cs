@@ -15,7 +15,7 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
 
         private static readonly string Document =
             "<Steuerformular><FormatData>" + Font + "<RowHeight>16</RowHeight></FormatData>" +
-            "<ReportHeader><FormatData>" + Font.Replace("Arial", "Times New Roman").Replace(">9<", ">14<").Replace("Normal", "Bold") + "</FormatData>" +
+            "<ReportHeader><FormatData><FontInfo><FontName>Times New Roman</FontName><FontSize>14</FontSize><FontColor>Black</FontColor><FontStyle>Bold</FontStyle></FontInfo></FormatData>" +
             "<HdrRow><LeftText>Anlage KAP</LeftText><CenterText>Steuerjahr 2026</CenterText><CFontStyle>Italic</CFontStyle><RightText>Jürgen Mustermann</RightText></HdrRow></ReportHeader>" +
             "<PageHeader><FormatData>" + Font + "</FormatData><HdrRow><Cells><Cell><CellData>x</CellData><FormatData>1</FormatData></Cell></Cells></HdrRow>" +
             "<HdrRow><Cells><Cell><CellData>Steuernummer 12/345/67890</CellData></Cell></Cells></HdrRow></PageHeader>" +
