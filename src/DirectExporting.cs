@@ -304,12 +304,14 @@ namespace Tallatix.Garmevo.DotNetControls
                             {
                                 if (DialogResult.OK == saveExportFileDialog.ShowDialog())
                                 {
+                                    exportOptions.Image.Format = (DevExpress.Drawing.DXImageFormat)Utilities.GetImageFormat(saveExportFileDialog.FileName);
                                     printingSystem.ExportToImage(saveExportFileDialog.FileName);
                                     bProcessCompleted = bOpenExportedFile;
                                 }
                             }
                             else
                             {
+                                exportOptions.Image.Format = (DevExpress.Drawing.DXImageFormat)Utilities.GetImageFormat(strFileName);
                                 printingSystem.ExportToImage(strFileName);
                                 bProcessCompleted = bOpenExportedFile;
                             }

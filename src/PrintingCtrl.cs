@@ -596,6 +596,7 @@ namespace Tallatix.Garmevo.DotNetControls
 
                         if (DialogResult.OK == saveFileDialog1.ShowDialog())
                         {
+                            EO.Image.Format = (DevExpress.Drawing.DXImageFormat)Utilities.GetImageFormat(saveFileDialog1.FileName);
                             printingSystem.ExportToImage(saveFileDialog1.FileName);
                             strFolder = Path.GetDirectoryName(saveFileDialog1.FileName);
                             bIsConfirm = true;

@@ -243,5 +243,23 @@ namespace Tallatix.Garmevo.DotNetControls
             }
             return mimeType;
         }
+        /// <summary>
+        /// Get the image format depending on a file's extension
+        /// </summary>
+        /// <param name="fileName">filename</param>
+        /// <returns>image format, BMP for any other extension</returns>
+        public static System.Drawing.Imaging.ImageFormat GetImageFormat(string fileName)
+        {
+            switch (System.IO.Path.GetExtension(fileName).ToLower(CultureInfo.InvariantCulture))
+            {
+                case ".gif": return System.Drawing.Imaging.ImageFormat.Gif;
+                case ".jpg": case ".jpeg": return System.Drawing.Imaging.ImageFormat.Jpeg;
+                case ".png": return System.Drawing.Imaging.ImageFormat.Png;
+                case ".tif": case ".tiff": return System.Drawing.Imaging.ImageFormat.Tiff;
+                case ".emf": return System.Drawing.Imaging.ImageFormat.Emf;
+                case ".wmf": return System.Drawing.Imaging.ImageFormat.Wmf;
+                default: return System.Drawing.Imaging.ImageFormat.Bmp;
+            }
+        }
     }
 }

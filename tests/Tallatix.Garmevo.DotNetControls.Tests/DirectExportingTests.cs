@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -104,6 +105,17 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
                         Assert.True(heights.Max() - heights.Min() <= 2, string.Join(", ", heights));
                     }
                 }
+            }
+
+            // An image is written in the format that the file name's extension names.
+            string png = Path.Combine(Folder, "formular.png");
+            using (var exporting = new DirectExporting())
+            {
+                Assert.True(exporting.ExportDocument(Document, (int)ExportType.Img, false, png));
+            }
+            using (var image = Image.FromFile(png))
+            {
+                Assert.Equal(ImageFormat.Png, image.RawFormat);
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -40,6 +41,19 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
                 using (var image = Image.FromFile(Path.Combine(Folder, "bericht.bmp")))
                 {
                     Assert.Equal(2 * 1122, image.Height);
+                }
+                // The user picks the PNG filter and types the name alone: the image is a PNG file.
+                ReportHost.AnswerNextDialog(dialog =>
+                {
+                    ReportHost.Controls(dialog).OfType<ComboBox>().Single(c => c.Items.Count == 7).SelectedIndex = 3;
+                    ReportHost.Controls(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = Path.Combine(Folder, "grafik");
+                    ((Button)dialog.AcceptButton).PerformClick();
+                    ReportHost.AnswerNextDialog(box => box.Close());
+                });
+                Assert.Equal(Folder, host.Control.ExportToFile((int)ExportType.Img, false, null, Folder));
+                using (var image = Image.FromFile(Path.Combine(Folder, "grafik.png")))
+                {
+                    Assert.Equal(ImageFormat.Png, image.RawFormat);
                 }
                 Assert.Equal(Folder, ExportThroughDialog(host, ExportType.Csv, "bericht.csv"));
                 string[] csv = File.ReadAllLines(Path.Combine(Folder, "bericht.csv"), Encoding.Unicode);
