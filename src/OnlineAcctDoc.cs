@@ -542,9 +542,9 @@ namespace Tallatix.Garmevo.DotNetControls
                                 {
                                     // Reserves slot i in both lists so the indexed assignments
                                     // below are in range. A column without Width or Alignment
-                                    // keeps the integer 0 in that slot.
+                                    // keeps 0 in that slot; the width is a float, as the rows read it.
                                     defaultPreviewData.colAlignment.Insert(i, 0);
-                                    defaultPreviewData.colWidth.Insert(i, 0);
+                                    defaultPreviewData.colWidth.Insert(i, 0f);
                                     foreach (XmlNode colNodeData in colNode.ChildNodes)
                                     {
                                         switch (colNodeData.Name)
@@ -959,9 +959,9 @@ namespace Tallatix.Garmevo.DotNetControls
                                                         // header columns indexes past the end of the lists.
                                                         brktemp.Width = (float)defaultPreviewData.colWidth[nCellCount];
                                                         brktemp.Height = GetRequiredBrickHeight(gr, brktemp.cellText, brktemp.CellFont, brktemp.Width);
-                                                        // Unboxes the stored alignment. This only succeeds
-                                                        // when the slot holds a HorzAlignment, that is, when
-                                                        // the column header gave that column an Alignment.
+                                                        // Unboxes the stored alignment. A column header
+                                                        // without an Alignment left 0 there, which is
+                                                        // HorzAlignment.Default.
                                                         brktemp.Alignment = (HorzAlignment)defaultPreviewData.colAlignment[nCellCount];
                                                         brktemp.xCord = (int)x_cord;
                                                         brktemp.yCord = (int)y_cord;

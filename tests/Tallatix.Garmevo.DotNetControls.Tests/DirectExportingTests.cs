@@ -76,6 +76,13 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
                 "Anlage KAP;Steuerjahr 2026;Jürgen Mustermann", "1 von 1", "Steuernummer 12/345/67890", "Zeile;Bezeichnung;Betrag",
                 "7;Kapitalerträge;1.234,56", "12;Sparer-Pauschbetrag;1.000,00", "Erstellt mit Garmevo"
             }, Fields(file));
+
+            // A column without a Width is 0 wide, and the rows below the column header stay.
+            using (var exporting = new DirectExporting())
+            {
+                Assert.True(exporting.ExportDocument(Document.Replace("<Width>1</Width>", ""), (int)ExportType.Pdf, false, file));
+            }
+            Assert.Contains("12;Sparer-Pauschbetrag;1.000,00", Fields(file));
         }
 
         [Fact]
