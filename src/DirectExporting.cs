@@ -195,13 +195,13 @@ namespace Tallatix.Garmevo.DotNetControls
                                 if (DialogResult.OK == saveExportFileDialog.ShowDialog())
                                 {
                                     printingSystem.ExportToCsv(saveExportFileDialog.FileName);
-                                    bProcessCompleted = bOpenExportedFile;
+                                    bProcessCompleted = true;
                                 }
                             }
                             else
                             {
                                 printingSystem.ExportToCsv(strFileName);
-                                bProcessCompleted = bOpenExportedFile;
+                                bProcessCompleted = true;
                             }
 
                         }
@@ -243,13 +243,13 @@ namespace Tallatix.Garmevo.DotNetControls
                                 if (DialogResult.OK == saveExportFileDialog.ShowDialog())
                                 {
                                     printingSystem.ExportToXls(saveExportFileDialog.FileName);
-                                    bProcessCompleted = bOpenExportedFile;
+                                    bProcessCompleted = true;
                                 }
                             }
                             else
                             {
                                 printingSystem.ExportToXls(strFileName);
-                                bProcessCompleted = bOpenExportedFile;
+                                bProcessCompleted = true;
                             }
                         }
                         break;
@@ -278,13 +278,13 @@ namespace Tallatix.Garmevo.DotNetControls
                                 if (DialogResult.OK == saveExportFileDialog.ShowDialog())
                                 {
                                     printingSystem.ExportToXlsx(saveExportFileDialog.FileName);
-                                    bProcessCompleted = bOpenExportedFile;
+                                    bProcessCompleted = true;
                                 }
                             }
                             else
                             {
                                 printingSystem.ExportToXlsx(strFileName);
-                                bProcessCompleted = bOpenExportedFile;
+                                bProcessCompleted = true;
                             }
                         }
                         break;
@@ -306,14 +306,14 @@ namespace Tallatix.Garmevo.DotNetControls
                                 {
                                     exportOptions.Image.Format = (DevExpress.Drawing.DXImageFormat)Utilities.GetImageFormat(saveExportFileDialog.FileName);
                                     printingSystem.ExportToImage(saveExportFileDialog.FileName);
-                                    bProcessCompleted = bOpenExportedFile;
+                                    bProcessCompleted = true;
                                 }
                             }
                             else
                             {
                                 exportOptions.Image.Format = (DevExpress.Drawing.DXImageFormat)Utilities.GetImageFormat(strFileName);
                                 printingSystem.ExportToImage(strFileName);
-                                bProcessCompleted = bOpenExportedFile;
+                                bProcessCompleted = true;
                             }
                         }
                         break;
@@ -331,13 +331,13 @@ namespace Tallatix.Garmevo.DotNetControls
                                 if (DialogResult.OK == saveExportFileDialog.ShowDialog())
                                 {
                                     printingSystem.ExportToPdf(saveExportFileDialog.FileName);
-                                    bProcessCompleted = bOpenExportedFile;
+                                    bProcessCompleted = true;
                                 }
                             }
                             else
                             {
                                 printingSystem.ExportToPdf(strFileName);
-                                bProcessCompleted = bOpenExportedFile;
+                                bProcessCompleted = true;
                             }
                         }
                         break;
@@ -351,13 +351,13 @@ namespace Tallatix.Garmevo.DotNetControls
                                 if (DialogResult.OK == saveExportFileDialog.ShowDialog())
                                 {
                                     printingSystem.ExportToRtf(saveExportFileDialog.FileName);
-                                    bProcessCompleted = bOpenExportedFile;
+                                    bProcessCompleted = true;
                                 }
                             }
                             else
                             {
                                 printingSystem.ExportToRtf(strFileName);
-                                bProcessCompleted = bOpenExportedFile;
+                                bProcessCompleted = true;
                             }
                         }
                         break;                   
@@ -370,19 +370,19 @@ namespace Tallatix.Garmevo.DotNetControls
                                 if (DialogResult.OK == saveExportFileDialog.ShowDialog())
                                 {
                                     printingSystem.ExportToText(saveExportFileDialog.FileName);
-                                    bProcessCompleted = bOpenExportedFile;
+                                    bProcessCompleted = true;
                                 }
                             }
                             else
                             {
                                 printingSystem.ExportToText(strFileName);
-                                bProcessCompleted = bOpenExportedFile;
+                                bProcessCompleted = true;
                             }
                         }
                         break;                    
                 }
 
-                if (bProcessCompleted == true)
+                if (bProcessCompleted == true && bOpenExportedFile)
                 {
                     if ((iIndex <= 1) && (Utilities.GetMimeType(saveExportFileDialog.FileName) != null))
                         Utilities.OpenExportedFile(saveExportFileDialog.FileName);
@@ -390,7 +390,8 @@ namespace Tallatix.Garmevo.DotNetControls
                         Utilities.OpenExportedFile(saveExportFileDialog.FileName);
                 }
 
-                bRet = true;
+                // Only a written file is a success, not a refused xls export or a cancelled dialog.
+                bRet = bProcessCompleted;
             }
             catch (System.NullReferenceException e)
             {
