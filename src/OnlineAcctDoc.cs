@@ -653,8 +653,7 @@ namespace Tallatix.Garmevo.DotNetControls
 
                 foreach (XmlNode hdrRow in this.PageHeaderData)
                 {
-                    // Only HdrRow entries draw bricks. A FormatData entry still advances y by the
-                    // current row_height.
+                    // Only HdrRow entries draw bricks and advance y by their own row height.
                     tableRow.Bricks.Clear();
                     switch (hdrRow.Name)
                     {
@@ -752,6 +751,7 @@ namespace Tallatix.Garmevo.DotNetControls
                             break;
                     }
                     y_cord += row_height;
+                    row_height = 0;
                     x_cord = 0;
                     cellIndex = 0;
                 }
@@ -1291,10 +1291,11 @@ namespace Tallatix.Garmevo.DotNetControls
                             if (dataNode.InnerText.Length == 0)
                                 break;
                             // An unknown colour name yields a non-empty colour whose components
-                            // are all zero. Only an empty result falls back to the default colour.
+                            // are all zero, so only a known colour is taken; any other value
+                            // falls back to the default colour.
                             System.Drawing.Color tmpFontColor = System.Drawing.Color.FromName(dataNode.InnerText);
 
-                            if (!tmpFontColor.IsEmpty)
+                            if (tmpFontColor.IsKnownColor)
                             {
                                 fontColor = tmpFontColor;
                                 break;
