@@ -1095,8 +1095,10 @@ namespace Tallatix.Garmevo.DotNetControls
                                 string strdd = newBrickData.cellText.Replace("%", "");
                                 if (strdd.Contains("."))
                                 {
-                                    double DW = double.Parse(strdd, CultureInfo.CurrentCulture);
-                                    newBrickData.TextValue = DW / 10000;
+                                    // A point is a decimal point here, whatever the culture:
+                                    // "12.5%" gives 0.125.
+                                    double DW = double.Parse(strdd, CultureInfo.InvariantCulture);
+                                    newBrickData.TextValue = DW / 100;
                                 }
                                 else
                                 {

@@ -43,5 +43,16 @@ namespace Tallatix.Garmevo.DotNetControls.Tests
                 Assert.False(bricks.Single(b => b.Text == "Miete").Sides.HasFlag(BorderSide.Left));
             }
         }
+
+        [Fact]
+        public void APercentCellCarriesItsShareAsTheValue()
+        {
+            string report = ReportHost.ListReport(2).Replace("<ColData>Betrag</ColData>", "<ColData>Betrag</ColData><FormatData><ColDispType>3</ColDispType></FormatData>")
+                .Replace("1,00", "12.5%");
+            using (var host = new ReportHost(report).Open())
+            {
+                Assert.Equal(0.125, host.TextBricks().Single(b => b.Text == "12.5%").TextValue);
+            }
+        }
     }
 }
