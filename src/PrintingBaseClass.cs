@@ -717,7 +717,10 @@ namespace Tallatix.Garmevo.DotNetControls
 
                 //Value
                 imageBrick.Value = brkData.value;
-                return (imageBrick);
+                // The returned brick is the caller's, so the finally block leaves it alone.
+                ImageBrick createdBrick = imageBrick;
+                imageBrick = null;
+                return (createdBrick);
             }
             catch (NullReferenceException objNullReferenceException)
             {
@@ -730,7 +733,9 @@ namespace Tallatix.Garmevo.DotNetControls
             }
             finally
             {
-                imageBrick.Dispose();
+                // Only a brick left behind by an error is disposed.
+                if (imageBrick != null)
+                    imageBrick.Dispose();
                 imageBrick = null;
             }
             return null;
