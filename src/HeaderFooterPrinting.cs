@@ -133,6 +133,7 @@ namespace Tallatix.Garmevo.DotNetControls
                     HFImages[i].Dispose();
                 }
                 HFImages.Clear();
+                ImagePaths.Clear();
                 szReportName = szRptName;
                 szReportDesc = szRptDesc;
                 szReportCurr = strCurrSymbol;
@@ -700,6 +701,8 @@ namespace Tallatix.Garmevo.DotNetControls
                                                     HFPrintImage.Tag = hImgInf;
                                                     HFImages.RemoveAt(iImgIndex);
                                                     HFImages.Insert(iImgIndex, HFPrintImage);
+                                                    // The listed bitmap is replaced, so it is disposed below.
+                                                    bUseCurrentFromList = false;
                                                 }
                                                 else
                                                 {

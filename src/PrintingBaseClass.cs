@@ -781,7 +781,8 @@ namespace Tallatix.Garmevo.DotNetControls
                 else
                 {
                     //Not required borders for Excel, so don't call this
-                    if (cBrickData.bIsCellBorder && cBrickData.BorderWidth == cBrickData.brickData.Width)
+                    // A BorderWidth of 0 spans the full cell, as in ProcessCellTBBorder.
+                    if (cBrickData.bIsCellBorder && (cBrickData.BorderWidth == 0 || cBrickData.BorderWidth == cBrickData.brickData.Width))
                     {
                         //Don't want to add margin
                         cBrickData.brickData.BorderColor = Color.Black;

@@ -273,11 +273,12 @@ namespace Tallatix.Garmevo.DotNetControls
                 printingSystem.AddCommandHandler(new CommandHandler(this));
                 link.ShowPreview();
                 // The preview window is restored if it opens minimized. The close handler is
-                // attached on every call.
+                // attached once, also when the window is shown again.
                 if (printingSystem.PreviewFormEx.WindowState == FormWindowState.Minimized)
                 {
                     printingSystem.PreviewFormEx.WindowState = FormWindowState.Normal;
                 }
+                printingSystem.PreviewFormEx.FormClosed -= new FormClosedEventHandler(PreviewFormEx_FormClosed);
                 printingSystem.PreviewFormEx.FormClosed += new FormClosedEventHandler(PreviewFormEx_FormClosed);
             }
             catch (NullReferenceException exception)
@@ -631,6 +632,7 @@ namespace Tallatix.Garmevo.DotNetControls
                         if (bIsPring)
                         {
                             printingSystem.ExportToPdf(strFileName);
+                            strFolder = Path.GetDirectoryName(strFileName);
                         }
                         break;
                     case 3:// for Rtf
@@ -693,6 +695,7 @@ namespace Tallatix.Garmevo.DotNetControls
                         linkPS.ClearContent();
                         link.CreateDocument();
                         pointer.ExecCommand(DevExpress.XtraPrinting.PrintingSystemCommand.ExportXlsx);
+                        pointer.Dispose();
                         break;
                 }
 

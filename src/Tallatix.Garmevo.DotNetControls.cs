@@ -3017,9 +3017,9 @@ namespace Tallatix.Garmevo.DotNetControls
 							rcGraphSize.Width	= aImage.Width;
 
 							gr.DrawImage(aImage,rcGraphSize, BorderSide.All,Color.Transparent);
+							rcGraphSize.Y += (aImage.Height+20);
 						}
 						rcGraphSize.X = 0;
-						rcGraphSize.Y += (aImage.Height+20);
 					}
 				}
 			}

@@ -68,6 +68,8 @@ namespace Tallatix.Garmevo.DotNetControls
                     exportProcess.StartInfo.FileName = strFileName;
                     exportProcess.Start();
                 }
+                // The started program runs on; only this handle to it is released.
+                exportProcess.Dispose();
             }
             catch (ObjectDisposedException odExc)
             {
@@ -241,6 +243,8 @@ namespace Tallatix.Garmevo.DotNetControls
             {
                 mimeType = extensionRegistryKey.GetValue("Content Type").ToString();
             }
+            if (extensionRegistryKey != null)
+                extensionRegistryKey.Close();
             return mimeType;
         }
         /// <summary>
