@@ -279,6 +279,8 @@ namespace Tallatix.Garmevo.DotNetControls
                     }
                     else
                     {
+                        // The tries count anew for the next frame.
+                        _counter = 0;
                         return image;
                     }
                 } while (_counter != 5);
