@@ -183,7 +183,7 @@ namespace Tallatix.Garmevo.DotNetControls
                 
                 switch (iIndex)
                 {            
-                    case 7:     // CSV
+                    case (int)ExportType.Csv:
                         {
                             exportOptions.Csv.Encoding = System.Text.Encoding.Unicode;
                             exportOptions.Csv.Separator = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
@@ -207,7 +207,7 @@ namespace Tallatix.Garmevo.DotNetControls
                         }
                         break;
 
-                    case 1:     //Excel xls
+                    case (int)ExportType.Excel:
                         {
                             //Check if the number of elements does not exceed the maximum cell count in a row.
                             if (PrintingBaseClass.RetrieveMaxCellCountInRow() >= MAX_CELL_COUNT_IN_ROW)
@@ -216,7 +216,7 @@ namespace Tallatix.Garmevo.DotNetControls
                                     MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1, 0);
 
                                 //Reinit  the cell count.
-                                PrintingBaseClass.SetMaxCellCountInRow(0x00);
+                                PrintingBaseClass.SetMaxCellCountInRow(0);
                                 break;
                             }
 
@@ -254,7 +254,7 @@ namespace Tallatix.Garmevo.DotNetControls
                         }
                         break;
 
-                    case 0:     //Excel xlsx
+                    case (int)ExportType.Excel_X:
                         {                            
                             exportOptions.Text.Encoding = System.Text.Encoding.Unicode;
                             exportOptions.Text.Separator = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
@@ -289,7 +289,7 @@ namespace Tallatix.Garmevo.DotNetControls
                         }
                         break;
 
-                    case 6:    // Image
+                    case (int)ExportType.Img:
                         {
                             saveExportFileDialog.Filter = 
                                 "BMP Bitmap Format (*.bmp)|*.bmp " + 
@@ -318,7 +318,7 @@ namespace Tallatix.Garmevo.DotNetControls
                         }
                         break;
 
-                    case 4:     // PDF
+                    case (int)ExportType.Pdf:
                         {
                             exportOptions.Pdf.Compressed = true;
                             exportOptions.Pdf.ImageQuality = DevExpress.XtraPrinting.PdfJpegImageQuality.Medium;
@@ -342,7 +342,7 @@ namespace Tallatix.Garmevo.DotNetControls
                         }
                         break;
 
-                    case 3:     // RTF
+                    case (int)ExportType.Rtf:
                         {
                             saveExportFileDialog.Filter = "Rich-Text-Datei (*.rtf)|*.rtf";
 
@@ -361,7 +361,7 @@ namespace Tallatix.Garmevo.DotNetControls
                             }
                         }
                         break;                   
-                    case 8:     //Txt
+                    case (int)ExportType.Text:
                         {
                             saveExportFileDialog.Filter = "Textdatei (*.txt)|*.txt";
                             
@@ -384,9 +384,9 @@ namespace Tallatix.Garmevo.DotNetControls
 
                 if (bProcessCompleted == true && bOpenExportedFile)
                 {
-                    if ((iIndex <= 1) && (Utilities.GetMimeType(saveExportFileDialog.FileName) != null))
+                    if ((iIndex <= (int)ExportType.Excel) && (Utilities.GetMimeType(saveExportFileDialog.FileName) != null))
                         Utilities.OpenExportedFile(saveExportFileDialog.FileName);
-                    else if (iIndex > 1)
+                    else if (iIndex > (int)ExportType.Excel)
                         Utilities.OpenExportedFile(saveExportFileDialog.FileName);
                 }
 

@@ -488,7 +488,7 @@ namespace Tallatix.Garmevo.DotNetControls
 
                 switch (iIndex)
                 {
-                    case 7:// for csv
+                    case (int)ExportType.Csv:
                         EO.Csv.Encoding = System.Text.Encoding.Unicode;
 						EO.Csv.Separator = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ListSeparator;
                         saveFileDialog1.Filter = "CSV (*.csv)|*.csv";
@@ -516,7 +516,7 @@ namespace Tallatix.Garmevo.DotNetControls
                             }
                         }
                         break;
-                    case 1:// for xls
+                    case (int)ExportType.Excel:
                         // The widest row reaches the limit for the legacy .xls export. The user is
                         // told, and the counter is reset; xlsx has no such check.
                         if (PrintingBaseClass.RetrieveMaxCellCountInRow() >= MAX_CELL_COUNT_IN_ROW)
@@ -557,7 +557,7 @@ namespace Tallatix.Garmevo.DotNetControls
                             }
                         }
                         break;
-                    case 0:// for xlsx
+                    case (int)ExportType.Excel_X:
                         if (PrintPreview != null)
                         {
                             EO.Text.QuoteStringsWithSeparators = true;
@@ -585,7 +585,7 @@ namespace Tallatix.Garmevo.DotNetControls
                             }
                         }
                         break;
-                    case 6:// for image
+                    case (int)ExportType.Img:
                         saveFileDialog1.Filter =
                             "BMP Bitmap Format (*.bmp)|*.bmp " +
                             "|GIF Graphics Interchange Format (*.gif) | *.gif " +
@@ -603,7 +603,7 @@ namespace Tallatix.Garmevo.DotNetControls
                             bIsConfirm = true;
                         }
                         break;
-                    case 4:// for pdf
+                    case (int)ExportType.Pdf:
                         EO.Pdf.Compressed = true;
                         EO.Pdf.ImageQuality = PdfJpegImageQuality.Medium;
                         saveFileDialog1.Filter = "PDF (*.pdf)|*.pdf";
@@ -635,7 +635,7 @@ namespace Tallatix.Garmevo.DotNetControls
                             strFolder = Path.GetDirectoryName(strFileName);
                         }
                         break;
-                    case 3:// for Rtf
+                    case (int)ExportType.Rtf:
                         saveFileDialog1.Filter = "Rich-Text-Format (*.rtf)|*.rtf";
                         if (DialogResult.OK == saveFileDialog1.ShowDialog())
                         {
@@ -654,7 +654,7 @@ namespace Tallatix.Garmevo.DotNetControls
                             }
                         }
                         break;
-                    case 8:// for txt
+                    case (int)ExportType.Text:
                         saveFileDialog1.Filter = "Textdatei (*.txt)|*.txt";
                         if (DialogResult.OK == saveFileDialog1.ShowDialog())
                         {
@@ -674,13 +674,13 @@ namespace Tallatix.Garmevo.DotNetControls
                         }
                         break;
 
-                    // Index 5 prints directly, and index 2 opens the xlsx export through a
+                    // SendPdf prints directly, and SendExcel opens the xlsx export through a
                     // separate viewer. Neither one sets the returned folder, and the exported file
                     // is not opened for either.
-                    case 5://print preview from here
+                    case (int)ExportType.SendPdf:
                         printControl.ExecCommand(DevExpress.XtraPrinting.PrintingSystemCommand.PrintDirect);
                         break;
-                    case 2:// export to office from here
+                    case (int)ExportType.SendExcel:
                         PrintPreview.SetExcelExportFlag();
                         DevExpress.XtraPrinting.Control.PrintControl pointer = new DevExpress.XtraPrinting.Control.PrintControl();
                         // A temporary viewer with its own printing system shares the same link and
@@ -705,7 +705,7 @@ namespace Tallatix.Garmevo.DotNetControls
                 // The exported file is opened automatically only after a successful dialog export,
                 // and never for CSV. Otherwise bIsOpenExportedFile opens strFileName, which may be
                 // null or empty when no direct path was given.
-                if (iIndex != 7 && iIndex != 2 && iIndex != 5
+                if (iIndex != (int)ExportType.Csv && iIndex != (int)ExportType.SendExcel && iIndex != (int)ExportType.SendPdf
                     && saveFileDialog1.FileName.Length != 0
                     && !bIsPring
                     && bIsConfirm)
