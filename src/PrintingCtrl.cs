@@ -1788,10 +1788,8 @@ namespace Tallatix.Garmevo.DotNetControls
             Oldwatermark.ImageAlign =
                 (ContentAlignment)int.Parse(dataList[(int)WaterMarkDataIndex.ImageAlignment], CultureInfo.CurrentCulture.NumberFormat);
 
-            // Index 14 is the position of ImageTiling in WaterMarkDataIndex (FontName = 0 through
-            // ImageTiling = 14), so reordering that enum moves this field. Only "1" sets tiling;
-            // anything else leaves the default from the new Watermark.
-            if (dataList[14] == "1")
+            // Only "1" sets tiling; anything else leaves the default from the new Watermark.
+            if (dataList[(int)WaterMarkDataIndex.ImageTiling] == "1")
             {
                 Oldwatermark.ImageTiling = true;
             }

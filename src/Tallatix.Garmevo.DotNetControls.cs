@@ -2133,12 +2133,12 @@ namespace Tallatix.Garmevo.DotNetControls
 							TotalRowInfo.brickData.cellText	= 
 								TotalRowInfo.brickData.cellText.PadRight(iPadCount + TotalRowInfo.brickData.cellText.Length,' ');
 						}
-						// Format type 4 is the fallback when the cell gave no format string.
+						// The currency format is the fallback when the cell gave no format string.
 						if(string.IsNullOrEmpty(TotalRowInfo.brickData.TextValueFormatString))
 						{
 							TotalRowInfo.brickData =
 									PrintingBaseClass.SetStringFormatInfo(TotalRowInfo.brickData
-																			,4
+																			,(int)TextFormatString.DisplayAsCurr
 																			,false);
 						}
 						TotalRowInfo.brickData.Alignment = GetHrzAlignment((LVAlignment)defaultPreviewData.RightArea.iTextAlignment);
