@@ -303,7 +303,7 @@ namespace Tallatix.Garmevo.DotNetControls
                                                 // its current font. The colour is read but not used
                                                 // here.
                                                 if (HFFonts[iHeader].szFontName.Length > 0 && HFFonts[iHeader].iFontSize != 0)
-                                                    PageHF.Header.Font = (DevExpress.Drawing.DXFont)new System.Drawing.Font(HFFonts[iHeader].szFontName.Trim(), HFFonts[iHeader].iFontSize, fFontStyle);
+                                                    PageHF.Header.Font = new System.Drawing.Font(HFFonts[iHeader].szFontName.Trim(), HFFonts[iHeader].iFontSize, fFontStyle);
                                                 break;
                                         }
                                     }
@@ -378,7 +378,7 @@ namespace Tallatix.Garmevo.DotNetControls
                                                 }
                                                 fFontStyle = SetFontStyle(HFFonts[iFooter]);
                                                 if (HFFonts[iFooter].szFontName.Length > 0 && HFFonts[iFooter].iFontSize != 0)
-                                                    PageHF.Footer.Font = (DevExpress.Drawing.DXFont)new System.Drawing.Font(HFFonts[iFooter].szFontName.Trim(), HFFonts[iFooter].iFontSize, fFontStyle);
+                                                    PageHF.Footer.Font = new System.Drawing.Font(HFFonts[iFooter].szFontName.Trim(), HFFonts[iFooter].iFontSize, fFontStyle);
                                                 break;
                                         }
                                     }
@@ -789,13 +789,13 @@ namespace Tallatix.Garmevo.DotNetControls
                     }
                 }               
                 //adjust the text according to the front and area width
-                objBrkGraphics.Font = (DevExpress.Drawing.DXFont)objFontHeaderFooter;
+                objBrkGraphics.Font = objFontHeaderFooter;
                 // Each of the three areas is given one third of the printable width. Text measured
                 // wider than that is shortened by a helper that is told about the '[' and ']'
                 // markers.
-                float areaWidth = (float)objBrkGraphics.ClientPageSize.Width / (float)3;
+                float areaWidth = objBrkGraphics.ClientPageSize.Width / 3;
                 SizeF measureSize = objBrkGraphics.MeasureString(szReturn);
-                if (areaWidth < (float)measureSize.Width)
+                if (areaWidth < measureSize.Width)
                 {
                     szReturn = Utilities.AdjustStringAccordingToAreaWidth(objBrkGraphics, areaWidth, szReturn, '[', ']');
                 }

@@ -66,7 +66,7 @@ namespace Tallatix.Garmevo.DotNetControls
 			defaultPreviewData.rowHeight = 15;
 			// 100 is the starting total so percentage widths work before CalColumnsTotalWidth
 			// replaces it.
-			defaultPreviewData.fTotalColWidth = (float) 100;
+			defaultPreviewData.fTotalColWidth = 100;
 			defaultPreviewData.fontColor = System.Drawing.Color.Black;
 		}
 		
@@ -238,7 +238,7 @@ namespace Tallatix.Garmevo.DotNetControls
 
                 // This font and colour are the base that GetFontInfo and CreateFont fall back to.
                 // They are set only when FormatData is present.
-                float fFontSize = (float)10;
+                float fFontSize = 10;
                 defaultPreviewData.defaultFont = new Font("Arial", fFontSize, FontStyle.Regular);
                 defaultPreviewData.fontColor = System.Drawing.Color.Black;
 
@@ -564,7 +564,7 @@ namespace Tallatix.Garmevo.DotNetControls
                                                             // on an 800-wide page give 160, 240 and 400. The
                                                             // total comes from CalColumnsTotalWidth, so
                                                             // ProcessXmlData must have run before this.
-                                                            defaultPreviewData.colWidth[i] = ((float)(actualWidthVal / defaultPreviewData.fTotalColWidth) * gr.ClientPageSize.Width);
+                                                            defaultPreviewData.colWidth[i] = actualWidthVal / defaultPreviewData.fTotalColWidth * gr.ClientPageSize.Width;
                                                             brktemp.Width = (float)defaultPreviewData.colWidth[i];
                                                             break;
                                                         case "Alignment":
@@ -718,7 +718,7 @@ namespace Tallatix.Garmevo.DotNetControls
                                                 pgBrk.Format = "{0} von {1}";
                                                 pgBrk.Sides = BorderSide.None;
                                                 pgBrk.BorderStyle = DevExpress.XtraPrinting.BrickBorderStyle.Inset;
-                                                pgBrk.BorderWidth = (float)1;
+                                                pgBrk.BorderWidth = 1;
                                                 pgBrk.BorderColor = System.Drawing.Color.Black;
                                                 pgBrk.ForeColor = brktemp.ForeColor;
                                                 // The total page count follows the page range the
@@ -1028,7 +1028,7 @@ namespace Tallatix.Garmevo.DotNetControls
                 int iLoopIndex = 0;
                 // Sums the Width values of the columns in the first column-header entry only. The
                 // other entries are counted but not read, because iLoopIndex is non-zero for them.
-                defaultPreviewData.fTotalColWidth = (float)0;
+                defaultPreviewData.fTotalColWidth = 0;
 
                 // Throws a NullReferenceException, which is logged, when there is no ColumnHeader
                 // data, and fTotalColWidth then stays 0.
@@ -1185,7 +1185,7 @@ namespace Tallatix.Garmevo.DotNetControls
 		/// </summary>
 		private float GetRequiredBrickHeight(DevExpress.XtraPrinting.BrickGraphics gr, string cellText, Font font, float pageWidth)
 		{
-			float fReqHeight = (float)0;
+			float fReqHeight = 0;
             try
             {
                 int iStartIndex = 0;
@@ -1193,7 +1193,7 @@ namespace Tallatix.Garmevo.DotNetControls
                 string str = "";
                 int iCountHeights = 0;
                 SizeF strExtent = new SizeF(0, 0);
-                float temp = (float)0;
+                float temp = 0;
 
                 // Splits the text on CRLF and counts printed lines per segment. A segment wider
                 // than the given width counts as ceil(width ratio) lines, so a 250-wide segment in
@@ -1216,7 +1216,7 @@ namespace Tallatix.Garmevo.DotNetControls
                     }
                     if (strExtent.Width > pageWidth)
                     {
-                        iCountHeights += (int)Math.Ceiling((double)(strExtent.Width / pageWidth));
+                        iCountHeights += (int)Math.Ceiling(strExtent.Width / pageWidth);
                     }
                     else
                     {
@@ -1285,7 +1285,7 @@ namespace Tallatix.Garmevo.DotNetControls
                             // Parsed with the current culture, so the decimal separator in the XML
                             // must match the machine's locale. The same applies to RowHeight and
                             // Width.
-                            fp = (float)float.Parse(dataNode.InnerText, CultureInfo.CurrentCulture);
+                            fp = float.Parse(dataNode.InnerText, CultureInfo.CurrentCulture);
                             break;
                         case "FontColor":
                             if (dataNode.InnerText.Length == 0)

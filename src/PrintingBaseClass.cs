@@ -596,7 +596,7 @@ namespace Tallatix.Garmevo.DotNetControls
                 textBrick.BorderStyle = brkData.BorderStyle;
 
                 //BorderWidth
-                textBrick.BorderWidth = (float)brkData.BorderWidth;
+                textBrick.BorderWidth = brkData.BorderWidth;
 
                 //CellFont
                 if (brkData.CellFont != null)
@@ -698,7 +698,7 @@ namespace Tallatix.Garmevo.DotNetControls
                 imageBrick.BorderStyle = brkData.BorderStyle;
 
                 //BorderWidth
-                imageBrick.BorderWidth = (float)brkData.BorderWidth;
+                imageBrick.BorderWidth = brkData.BorderWidth;
 
                 //Set Image
                 imageBrick.Image = brkData.image;
@@ -895,7 +895,7 @@ namespace Tallatix.Garmevo.DotNetControls
                         // An icon id of -1 is a blank placeholder. It keeps the width of the first
                         // loaded icon, so columns with and without an icon stay aligned; with no
                         // icons loaded, it takes no width.
-                        if ((int)imageIcon == -1)
+                        if (imageIcon == -1)
                         {
                             modTBrkData.image = null;
                             if (iconImages.Count > 0)
@@ -1187,7 +1187,7 @@ namespace Tallatix.Garmevo.DotNetControls
                     case BasicBorderStyle.Single:
                         border = new LineBrick();
                         border.BorderColor = Color.Black;
-                        border.LineWidth = (float)0.5;
+                        border.LineWidth = 0.5f;
                         border.LineDirection = DevExpress.XtraReports.UI.LineDirection.Horizontal;
                         border.Rect = new RectangleF(cBrickData.brickData.xCord + fXposO, cBrickData.brickData.yCord, fWidth, 0.5f);
                         arrBorderBrick.Add(border);
@@ -1223,7 +1223,7 @@ namespace Tallatix.Garmevo.DotNetControls
 
                 // The bottom rules sit 1 unit above the cell's lower edge; a double rule extends a
                 // further 2.5 upward from there.
-                float fYpos = cBrickData.brickData.yCord + cBrickData.brickData.Height - (float)(1);
+                float fYpos = cBrickData.brickData.yCord + cBrickData.brickData.Height - 1;
 
                 //if bottom border is there
                 switch (cBrickData.BottomBorder)
@@ -1231,7 +1231,7 @@ namespace Tallatix.Garmevo.DotNetControls
                     case BasicBorderStyle.Single:
                         border = new LineBrick();
                         border.BorderColor = Color.Black;
-                        border.LineWidth = (float)0.5;
+                        border.LineWidth = 0.5f;
                         border.LineDirection = DevExpress.XtraReports.UI.LineDirection.Horizontal;
                         border.Rect = new RectangleF(cBrickData.brickData.xCord + fXposO, fYpos, fWidth, 0.5f);
                         arrBorderBrick.Add(border);
@@ -1292,14 +1292,14 @@ namespace Tallatix.Garmevo.DotNetControls
                     newBorder.BorderColor = cBrickData.brickData.BorderColor;
 
                     //Line width
-                    newBorder.LineWidth = (float)0.5;
+                    newBorder.LineWidth = 0.5f;
 
                     newBorder.LineDirection = DevExpress.XtraReports.UI.LineDirection.Vertical;
                     // The double-rule separator is a 0.5-wide vertical line placed 2.5 inside the
                     // cell's right edge, over the full cell height.
-                    float xcord = cBrickData.brickData.xCord + cBrickData.brickData.Width - (float)2.5;
+                    float xcord = cBrickData.brickData.xCord + cBrickData.brickData.Width - 2.5f;
                     //Position
-                    newBorder.Rect = new RectangleF(xcord, cBrickData.brickData.yCord, (float)0.5, cBrickData.brickData.Height);
+                    newBorder.Rect = new RectangleF(xcord, cBrickData.brickData.yCord, 0.5f, cBrickData.brickData.Height);
 
                     arrBorder.Add(newBorder);
                 }

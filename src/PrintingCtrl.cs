@@ -130,8 +130,8 @@ namespace Tallatix.Garmevo.DotNetControls
                                                                             (int)(printingSystem.PageMargins.Bottom - printingSystem.PageSettings.MinMargins.Bottom));
                     // The fonts set by the header and footer data are captured here as the
                     // unscaled base for UpdatePHFAreaFont.
-                    orginalHeaderFontSize = (float)HFPrinting.PageHF.Header.Font.Size;
-                    orginalFooterFontSize = (float)HFPrinting.PageHF.Footer.Font.Size;
+                    orginalHeaderFontSize = HFPrinting.PageHF.Header.Font.Size;
+                    orginalFooterFontSize = HFPrinting.PageHF.Footer.Font.Size;
                     HFPrinting.Dispose();
                     HFPrinting = null;
 
@@ -1759,7 +1759,7 @@ namespace Tallatix.Garmevo.DotNetControls
             // Font size and colour are parsed with the current culture. InitializeComponent sets
             // the thread culture to de-DE, so a size such as "10,5" parses as 10.5 and "10.5" does
             // not.
-            Oldwatermark.Font = (DevExpress.Drawing.DXFont)new Font(dataList[(int)WaterMarkDataIndex.FontName], float.Parse(dataList[(int)WaterMarkDataIndex.FontSize],
+            Oldwatermark.Font = new Font(dataList[(int)WaterMarkDataIndex.FontName], float.Parse(dataList[(int)WaterMarkDataIndex.FontSize],
                 CultureInfo.CurrentCulture.NumberFormat), fontStyle);
             // The colour field is a signed ARGB integer as written by Color.ToArgb, e.g. -16777216
             // for opaque black.

@@ -196,7 +196,7 @@ namespace Tallatix.Garmevo.DotNetControls
         {
             // This event handler is called when TouchlessLib receives new frame with the camera image.
             // The image is shown in the preview PictureBox.
-            pictureBoxPreview.Image = (Image)e.Image;
+            pictureBoxPreview.Image = e.Image;
         }
         #endregion
 

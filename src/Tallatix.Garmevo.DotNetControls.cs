@@ -2157,7 +2157,7 @@ namespace Tallatix.Garmevo.DotNetControls
 						}
 						else
 						{
-							eaBrick = gr.DrawBrick(eaBrick, new RectangleF(((float)iPageXCord), 
+							eaBrick = gr.DrawBrick(eaBrick, new RectangleF(iPageXCord, 
 							eaBrick.Rect.Y,eaBrick.Rect.Width,eaBrick.Rect.Height));
 							eaBrick.Separable = true;
 						}
@@ -2181,7 +2181,7 @@ namespace Tallatix.Garmevo.DotNetControls
 						{		
 							// The right area brick ends at the table's right edge, measured from
 							// the centred page start.
-							eaBrick = gr.DrawBrick(eaBrick, new RectangleF(((float)iPageXCord + iTotalScaledColumnWidth - fRowWidth1), 
+							eaBrick = gr.DrawBrick(eaBrick, new RectangleF(iPageXCord + iTotalScaledColumnWidth - fRowWidth1, 
 							eaBrick.Rect.Y,eaBrick.Rect.Width,eaBrick.Rect.Height));	
 							eaBrick.Separable = true;
 						}
@@ -3283,7 +3283,7 @@ namespace Tallatix.Garmevo.DotNetControls
 					{
 
 						iNoTimes = (int)Math.Ceiling(((stringSize.Width+
-							(int)(cCellData.brickData.BorderWidth)*2) - iPaddedSpaces)/
+							cCellData.brickData.BorderWidth*2) - iPaddedSpaces)/
 														iPaddedSpaces);
 					}
 
