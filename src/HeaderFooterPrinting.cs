@@ -230,20 +230,17 @@ namespace Tallatix.Garmevo.DotNetControls
                                         switch (szNodeValue)
                                         {
                                             case "LEFTAREA":
-                                                string szHeaderLeft = NODE.InnerText;
                                                 // The areas are processed in the order they appear
                                                 // in the XML. The current header font is used for
                                                 // measuring, so a FONTINFO that comes after the
                                                 // areas does not change how they were cut to fit.
-                                                string szProcessedStringLeft =  processHFArea(szHeaderLeft, PageHF.Header, objBrkGraphics, (System.Drawing.Font)PageHF.Header.Font, true, iTopHeight);
+                                                processHFArea(NODE.InnerText, PageHF.Header, objBrkGraphics, (System.Drawing.Font)PageHF.Header.Font, true, iTopHeight);
                                                 break;
                                             case "CENTERAREA":
-                                                string szHeaderCenter = NODE.InnerText;
-                                                string szProcessedStringCenter = processHFArea(szHeaderCenter, PageHF.Header, objBrkGraphics, (System.Drawing.Font)PageHF.Header.Font, true, iTopHeight);                                                
+                                                processHFArea(NODE.InnerText, PageHF.Header, objBrkGraphics, (System.Drawing.Font)PageHF.Header.Font, true, iTopHeight);
                                                 break;
                                             case "RIGHTAREA":
-                                                string szHeaderRight = NODE.InnerText;
-                                                string szProcessedStringRight = processHFArea(szHeaderRight, PageHF.Header, objBrkGraphics, (System.Drawing.Font)PageHF.Header.Font, true, iTopHeight);                                                
+                                                processHFArea(NODE.InnerText, PageHF.Header, objBrkGraphics, (System.Drawing.Font)PageHF.Header.Font, true, iTopHeight);
                                                 break;
                                             case "ALIGNMENT":
                                                 // Parsed with the current culture. A value other
@@ -315,16 +312,13 @@ namespace Tallatix.Garmevo.DotNetControls
                                         switch (szNodeValue)
                                         {
                                             case "LEFTAREA":
-                                                string szFooterLeft = NODE.InnerText;
-                                                string szProcessedStringLeft = processHFArea(szFooterLeft, PageHF.Footer, objBrkGraphics, (System.Drawing.Font)PageHF.Footer.Font, false, iBottomHeight);                                                
+                                                processHFArea(NODE.InnerText, PageHF.Footer, objBrkGraphics, (System.Drawing.Font)PageHF.Footer.Font, false, iBottomHeight);
                                                 break;
                                             case "CENTERAREA":
-                                                string szFooterCenter = NODE.InnerText;
-                                                string szProcessedStringCenter = processHFArea(szFooterCenter, PageHF.Footer, objBrkGraphics, (System.Drawing.Font)PageHF.Footer.Font, false, iBottomHeight);                                                
+                                                processHFArea(NODE.InnerText, PageHF.Footer, objBrkGraphics, (System.Drawing.Font)PageHF.Footer.Font, false, iBottomHeight);
                                                 break;
                                             case "RIGHTAREA":
-                                                string szFooterRight = NODE.InnerText;
-                                                string szProcessedStringRight = processHFArea(szFooterRight, PageHF.Footer, objBrkGraphics, (System.Drawing.Font)PageHF.Footer.Font, false, iBottomHeight);                                                
+                                                processHFArea(NODE.InnerText, PageHF.Footer, objBrkGraphics, (System.Drawing.Font)PageHF.Footer.Font, false, iBottomHeight);
                                                 break;
                                             case "ALIGNMENT":
                                                 int iFooterAlignment = int.Parse(NODE.InnerText, CultureInfo.CurrentCulture);
@@ -530,10 +524,9 @@ namespace Tallatix.Garmevo.DotNetControls
             string szReturn = "";
             try
             {
-                string[] szWords = new string[10];
                 char[] delimiter = new char[] { '[', ']' };
 
-                szWords = szAreaData.Split(delimiter);
+                string[] szWords = szAreaData.Split(delimiter);
 
                 for (int i = 0; i < szWords.Length; i++)
                 {

@@ -112,8 +112,6 @@ namespace Tallatix.Garmevo.DotNetControls
             string responseData = string.Empty;
             try
             {
-                responseData = string.Empty;
-
                 using (WebResponse webResponse = webRequest.GetResponse())
                 {
                     if (isZipFile)
@@ -188,14 +186,12 @@ namespace Tallatix.Garmevo.DotNetControls
 
         private static void AddGeneralPasswordHeader(WebRequest webRequest)
         {
-            string headerName = "etoken";
-            webRequest.Headers.Add(headerName, ScrambleGeneralPassword(GeneralPassword));
+            webRequest.Headers.Add("etoken", ScrambleGeneralPassword(GeneralPassword));
         }
 
         private void AddAuthorizationHeaders(WebRequest webRequest, string atlantikToken)
         {
-            string headerName = "GarmevoToken";
-            webRequest.Headers.Add(headerName, GetGarmevoTokenValue(atlantikToken));
+            webRequest.Headers.Add("GarmevoToken", GetGarmevoTokenValue(atlantikToken));
 
             AddAtlantikHeader(webRequest, atlantikToken);
 
@@ -538,15 +534,14 @@ namespace Tallatix.Garmevo.DotNetControls
         /// <summary>
         /// Get Authorization token
         /// </summary>
-        /// <param name="AtlantikToken"></param>
+        /// <param name="atlantikToken"></param>
         /// <returns></returns>
-        private static string GetAuthorizationToken(string AtlantikToken)
+        private static string GetAuthorizationToken(string atlantikToken)
         {
-            string token = AtlantikToken;
             return string.Format(
                 CultureInfo.InvariantCulture,
                 MobileSync.AuthorizationHeaderFormat,
-                token);
+                atlantikToken);
         }
         #endregion
 

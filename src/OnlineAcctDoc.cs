@@ -493,11 +493,8 @@ namespace Tallatix.Garmevo.DotNetControls
                     return;
 
                 TableRow tableRow = new TableRow();
-                PrintingBaseClass.BrickData brktemp;
-                brktemp = new PrintingBaseClass.BrickData();
-
                 float row_height = 0;
-                brktemp = PrintingBaseClass.SetDefaultBrickData();
+                PrintingBaseClass.BrickData brktemp = PrintingBaseClass.SetDefaultBrickData();
 
                 brktemp.ForeColor = defaultPreviewData.fontColor;
                 brktemp.BorderSide = BorderSide.Top | BorderSide.Bottom;
@@ -634,11 +631,8 @@ namespace Tallatix.Garmevo.DotNetControls
                     return;
 
                 TableRow tableRow = new TableRow();
-                PrintingBaseClass.BrickData brktemp;
-                brktemp = new PrintingBaseClass.BrickData();
-
                 float row_height = 0;
-                brktemp = PrintingBaseClass.SetDefaultBrickData();
+                PrintingBaseClass.BrickData brktemp = PrintingBaseClass.SetDefaultBrickData();
                 brktemp.BorderSide = BorderSide.None;
                 brktemp.BorderWidth = 1;
                 brktemp.Height = defaultPreviewData.rowHeight;
@@ -912,7 +906,6 @@ namespace Tallatix.Garmevo.DotNetControls
                 float x_cord = 0;
                 float y_cord = 0;
 
-                brktemp = PrintingBaseClass.SetDefaultBrickData();
                 brktemp.BorderSide = BorderSide.Top | BorderSide.Bottom;
                 brktemp.CellFont = defaultPreviewData.defaultFont;
                 brktemp.BorderColor = System.Drawing.Color.Black;
@@ -1133,8 +1126,7 @@ namespace Tallatix.Garmevo.DotNetControls
 			Font font = defaultPreviewData.defaultFont;
             try
             {
-                System.Drawing.FontStyle fontStyle = FontStyle.Regular;
-                fontStyle = GetFontStyle(str);
+                System.Drawing.FontStyle fontStyle = GetFontStyle(str);
 
                 font = new Font(fontName, fontSize, fontStyle);
             }

@@ -498,8 +498,7 @@ namespace Tallatix.Garmevo.DotNetControls
                             // the report's Excel flag. The link content is cleared and recreated
                             // so the export reflects that layout, not the preview.
                             PrintPreview.CreateFlatList();
-                            DevExpress.XtraPrinting.PrintingSystemBase ps = link.PrintingSystem;
-                            ps.ClearContent();
+                            link.PrintingSystem.ClearContent();
                             link.CreateDocument();
                             try
                             {
@@ -537,8 +536,7 @@ namespace Tallatix.Garmevo.DotNetControls
                                 if (DialogResult.OK == saveFileDialog1.ShowDialog())
                                 {
                                     PrintPreview.SetExcelExportFlag();
-                                    DevExpress.XtraPrinting.PrintingSystemBase ps = link.PrintingSystem;
-                                    ps.ClearContent();
+                                    link.PrintingSystem.ClearContent();
                                     link.CreateDocument();
                                     try
                                     {
@@ -566,8 +564,7 @@ namespace Tallatix.Garmevo.DotNetControls
                             if (DialogResult.OK == saveFileDialog1.ShowDialog())
                             {
                                 PrintPreview.SetExcelExportFlag();
-                                DevExpress.XtraPrinting.PrintingSystemBase ps = link.PrintingSystem;
-                                ps.ClearContent();
+                                link.PrintingSystem.ClearContent();
                                 link.CreateDocument();
                                 try
                                 {
@@ -691,8 +688,7 @@ namespace Tallatix.Garmevo.DotNetControls
                         windowpointer.Links.AddRange(new object[] { link });
                         windowpointer.SetCommandVisibility(new DevExpress.XtraPrinting.PrintingSystemCommand[] { DevExpress.XtraPrinting.PrintingSystemCommand.ExportXlsx, DevExpress.XtraPrinting.PrintingSystemCommand.ExportXls }, DevExpress.XtraPrinting.CommandVisibility.All);
                         windowpointer.ExportOptions.Assign(printingSystem.ExportOptions);
-                        DevExpress.XtraPrinting.PrintingSystemBase linkPS = link.PrintingSystem;
-                        linkPS.ClearContent();
+                        link.PrintingSystem.ClearContent();
                         link.CreateDocument();
                         pointer.ExecCommand(DevExpress.XtraPrinting.PrintingSystemCommand.ExportXlsx);
                         pointer.Dispose();
@@ -1728,14 +1724,12 @@ namespace Tallatix.Garmevo.DotNetControls
 
         private static Watermark SetWatermark(string watermarkData, PrintingSystem ps)
         {
-            // Split replaces this array, so its preset length is not enforced. Input with fewer
-            // tab-separated fields than the enum throws IndexOutOfRangeException on the first
-            // missing index. PopWaterMarkDlg catches that in its general handler.
-            string[] dataList = new string[(int)WaterMarkDataIndex.LastIndex];
+            // Input with fewer tab-separated fields than the enum throws IndexOutOfRangeException
+            // on the first missing index. PopWaterMarkDlg catches that in its general handler.
             char[] Seperator = { '\t' };
             // The fields are in WaterMarkDataIndex order. GetWatermark adds a space before every
             // tab, so the trailing spaces are dropped before a field is read.
-            dataList = Array.ConvertAll(watermarkData.Split(Seperator), field => field.TrimEnd(' '));
+            string[] dataList = Array.ConvertAll(watermarkData.Split(Seperator), field => field.TrimEnd(' '));
             Watermark Oldwatermark = new Watermark();
             FontStyle fontStyle = FontStyle.Regular;
             if (dataList[(int)WaterMarkDataIndex.Bold] == "1")
