@@ -409,19 +409,19 @@ namespace Tallatix.Garmevo.DotNetControls
         {
             for (int i = 0; i < HFImages.Count; i++)
             {
-                Image handImage = HFImages[i];
+                Image listImage = HFImages[i];
 
                 float imgHeight;
                 GraphicsUnit gUnit = GraphicsUnit.Inch;
                 // This uses the same measure as HeaderFooterData. It is taken from the bitmap in
                 // the list, so for a shrunk image it is its current height and not its original
                 // one.
-                RectangleF rectF = handImage.GetBounds(ref gUnit);
+                RectangleF rectF = listImage.GetBounds(ref gUnit);
                 imgHeight = rectF.Height;
-                imgHeight = imgHeight / handImage.VerticalResolution;
+                imgHeight = imgHeight / listImage.VerticalResolution;
                 imgHeight = imgHeight * 100.0f;
 
-                ImageInfo imgInfo = (ImageInfo)handImage.Tag;
+                ImageInfo imgInfo = (ImageInfo)listImage.Tag;
                 bool bFlag = false;
                 if ((imgInfo.isHeaderImg == 1) && bHeaderArea == true)
                     bFlag = true;
@@ -442,17 +442,17 @@ namespace Tallatix.Garmevo.DotNetControls
                             Image newImage = Image.FromFile(imgInfo.imgPath);
 
                             imgInfo.isModified = false;
-                            Image Modifhandimage = Resize(newImage, 100);
-                            Modifhandimage.Tag = imgInfo;
+                            Image modifiedImage = Resize(newImage, 100);
+                            modifiedImage.Tag = imgInfo;
 
                             HFImages.RemoveAt(i);
                             // The entry is replaced at the same index, so the "[Image n]"
                             // placeholders already written still point to it.
-                            HFImages.Insert(i, Modifhandimage);
-                            if (handImage != null)
+                            HFImages.Insert(i, modifiedImage);
+                            if (listImage != null)
                             {
-                                handImage.Dispose();
-                                handImage = null;
+                                listImage.Dispose();
+                                listImage = null;
                             }
                             if (newImage != null)
                             {
@@ -468,16 +468,16 @@ namespace Tallatix.Garmevo.DotNetControls
                             // below 1.
                             int percentage = (int)((height / imgInfo.originalHeight) * 100);
                             if (percentage == 0) percentage = 1;
-                            Image Modifhandimage = Resize(newImage, percentage);
+                            Image modifiedImage = Resize(newImage, percentage);
                             imgInfo.isModified = true;
-                            Modifhandimage.Tag = imgInfo;
+                            modifiedImage.Tag = imgInfo;
                             HFImages.RemoveAt(i);
-                            HFImages.Insert(i, Modifhandimage);
+                            HFImages.Insert(i, modifiedImage);
 
                             if (newImage != null)
                                 newImage.Dispose();
-                            if (handImage != null)
-                                handImage.Dispose();
+                            if (listImage != null)
+                                listImage.Dispose();
                         }
                     }
                 }

@@ -753,13 +753,13 @@ namespace Tallatix.Garmevo.DotNetControls
 
             try
             {
-                int fInitXCord;
+                int iInitXCord;
                 combineTextImageBrick = new ArrayList();
                 BrickData modTBrkData = new BrickData();
                 float fTextWidth = cBrickData.brickData.Width;
 
                 //iniatially the left cord is of the text brick after adding it is modified to new left edge
-                fInitXCord = cBrickData.brickData.xCord;
+                iInitXCord = cBrickData.brickData.xCord;
 
                 //arraylist to hold the border brick
                 ArrayList arrBorderBrick = new ArrayList();
@@ -972,7 +972,7 @@ namespace Tallatix.Garmevo.DotNetControls
 
                 // The bricks are laid left to right from the cell's original X, each starting
                 // where the previous one ends. Widths are cut to whole units at each step.
-                int iNewBrickCordXAxis = fInitXCord;
+                int iNewBrickCordXAxis = iInitXCord;
 
                 //change the left cord of the bricks
                 foreach (DevExpress.XtraPrinting.Brick newbrick in combineTextImageBrick)
@@ -1098,21 +1098,21 @@ namespace Tallatix.Garmevo.DotNetControls
                         {
                             if (newBrickData.cellText.Contains("%"))
                             {
-                                string strdd = newBrickData.cellText.Replace("%", "");
-                                if (strdd.Contains("."))
+                                string strPercent = newBrickData.cellText.Replace("%", "");
+                                if (strPercent.Contains("."))
                                 {
                                     // A point is a decimal point here, whatever the culture:
                                     // "12.5%" gives 0.125.
-                                    double DW = double.Parse(strdd, CultureInfo.InvariantCulture);
-                                    newBrickData.TextValue = DW / 100;
+                                    double dPercent = double.Parse(strPercent, CultureInfo.InvariantCulture);
+                                    newBrickData.TextValue = dPercent / 100;
                                 }
                                 else
                                 {
                                     // A whole-number percent is stored as a fraction. For example,
                                     // "25%" gives 0.25, which the 0.00% format shows as 25.00%.
                                     // Text without % leaves TextValue as it was.
-                                    double DW = double.Parse(strdd, CultureInfo.CurrentCulture);
-                                    newBrickData.TextValue = DW / 100;
+                                    double dPercent = double.Parse(strPercent, CultureInfo.CurrentCulture);
+                                    newBrickData.TextValue = dPercent / 100;
                                 }
                             }
 

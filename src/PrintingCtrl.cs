@@ -130,8 +130,8 @@ namespace Tallatix.Garmevo.DotNetControls
                                                                             (int)(printingSystem.PageMargins.Bottom - printingSystem.PageSettings.MinMargins.Bottom));
                     // The fonts set by the header and footer data are captured here as the
                     // unscaled base for UpdatePHFAreaFont.
-                    orginalHeaderFontSize = HFPrinting.PageHF.Header.Font.Size;
-                    orginalFooterFontSize = HFPrinting.PageHF.Footer.Font.Size;
+                    originalHeaderFontSize = HFPrinting.PageHF.Header.Font.Size;
+                    originalFooterFontSize = HFPrinting.PageHF.Footer.Font.Size;
                     HFPrinting.Dispose();
                     HFPrinting = null;
 
@@ -442,12 +442,12 @@ namespace Tallatix.Garmevo.DotNetControls
             string strFolder = null;
             try
             {
-                bool bIsPring = false;
+                bool bHasFileName = false;
                 bool bIsConfirm = false;
 
                 if (strFileName != null && strFileName.Length != 0)
                 {
-                    bIsPring = true;
+                    bHasFileName = true;
                 }
 
                 DevExpress.XtraPrinting.ExportOptions EO = printingSystem.ExportOptions;
@@ -466,11 +466,10 @@ namespace Tallatix.Garmevo.DotNetControls
                 {
                     // Characters that Windows forbids in file names are removed from the report
                     // name. A local timestamp is added, e.g. "Report_20240101_120000".
-                    string sFilename = @"/?*<>|:\" + "\"";
-                    string sFilename1 = "";
-                    for (int iCount = 0; iCount < sFilename.Length; iCount++)
+                    string sInvalidChars = @"/?*<>|:\" + "\"";
+                    for (int iCount = 0; iCount < sInvalidChars.Length; iCount++)
                     {
-                        strFileNameToSave = strFileNameToSave.Replace(sFilename[iCount].ToString(), sFilename1);
+                        strFileNameToSave = strFileNameToSave.Replace(sInvalidChars[iCount].ToString(), "");
                     }
                     strFileNameToSave = strFileNameToSave + "_";
 
@@ -607,7 +606,7 @@ namespace Tallatix.Garmevo.DotNetControls
                         // A non-empty strFileName exports the PDF straight to that path with no
                         // dialog. Errors there are not shown to the user; they reach the outer
                         // handler, which only logs them.
-                        if (!bIsPring)
+                        if (!bHasFileName)
                         {
                             if (DialogResult.OK == saveFileDialog1.ShowDialog())
                             {
@@ -626,7 +625,7 @@ namespace Tallatix.Garmevo.DotNetControls
                                 }
                             }
                         }
-                        if (bIsPring)
+                        if (bHasFileName)
                         {
                             printingSystem.ExportToPdf(strFileName);
                             strFolder = Path.GetDirectoryName(strFileName);
@@ -679,19 +678,19 @@ namespace Tallatix.Garmevo.DotNetControls
                         break;
                     case (int)ExportType.SendExcel:
                         PrintPreview.SetExcelExportFlag();
-                        DevExpress.XtraPrinting.Control.PrintControl pointer = new DevExpress.XtraPrinting.Control.PrintControl();
+                        DevExpress.XtraPrinting.Control.PrintControl exportControl = new DevExpress.XtraPrinting.Control.PrintControl();
                         // A temporary viewer with its own printing system shares the same link and
                         // copies the export options, so the xlsx export command can run without
                         // the visible preview.
-                        DevExpress.XtraPrinting.PrintingSystem windowpointer = new DevExpress.XtraPrinting.PrintingSystem(components);
-                        pointer.PrintingSystem = windowpointer;
-                        windowpointer.Links.AddRange(new object[] { link });
-                        windowpointer.SetCommandVisibility(new DevExpress.XtraPrinting.PrintingSystemCommand[] { DevExpress.XtraPrinting.PrintingSystemCommand.ExportXlsx, DevExpress.XtraPrinting.PrintingSystemCommand.ExportXls }, DevExpress.XtraPrinting.CommandVisibility.All);
-                        windowpointer.ExportOptions.Assign(printingSystem.ExportOptions);
+                        DevExpress.XtraPrinting.PrintingSystem exportPrintingSystem = new DevExpress.XtraPrinting.PrintingSystem(components);
+                        exportControl.PrintingSystem = exportPrintingSystem;
+                        exportPrintingSystem.Links.AddRange(new object[] { link });
+                        exportPrintingSystem.SetCommandVisibility(new DevExpress.XtraPrinting.PrintingSystemCommand[] { DevExpress.XtraPrinting.PrintingSystemCommand.ExportXlsx, DevExpress.XtraPrinting.PrintingSystemCommand.ExportXls }, DevExpress.XtraPrinting.CommandVisibility.All);
+                        exportPrintingSystem.ExportOptions.Assign(printingSystem.ExportOptions);
                         link.PrintingSystem.ClearContent();
                         link.CreateDocument();
-                        pointer.ExecCommand(DevExpress.XtraPrinting.PrintingSystemCommand.ExportXlsx);
-                        pointer.Dispose();
+                        exportControl.ExecCommand(DevExpress.XtraPrinting.PrintingSystemCommand.ExportXlsx);
+                        exportControl.Dispose();
                         break;
                 }
 
@@ -703,7 +702,7 @@ namespace Tallatix.Garmevo.DotNetControls
                 // null or empty when no direct path was given.
                 if (iIndex != (int)ExportType.Csv && iIndex != (int)ExportType.SendExcel && iIndex != (int)ExportType.SendPdf
                     && saveFileDialog1.FileName.Length != 0
-                    && !bIsPring
+                    && !bHasFileName
                     && bIsConfirm)
                 {
                     Utilities.OpenExportedFile(saveFileDialog1.FileName);
@@ -976,7 +975,7 @@ namespace Tallatix.Garmevo.DotNetControls
                     PrintPreview.SetColWidthScalefactor(-1);
 
                     int iFitToPageTemp = printingSystem.Document.AutoFitToPagesWidth;
-                    float iScaleFactorTemp = printingSystem.Document.ScaleFactor;
+                    float fScaleFactorTemp = printingSystem.Document.ScaleFactor;
                     // A fit-to of 0 means manual scaling. It is set to 1 so the formula has a
                     // non-zero multiplier, and setting it may change ScaleFactor, which is why
                     // both values are saved first.
@@ -996,7 +995,7 @@ namespace Tallatix.Garmevo.DotNetControls
                     else
                     {
                         printingSystem.Document.AutoFitToPagesWidth = 0;
-                        printingSystem.Document.ScaleFactor = iScaleFactorTemp;
+                        printingSystem.Document.ScaleFactor = fScaleFactorTemp;
                     }
                 }
             }
@@ -1515,14 +1514,14 @@ namespace Tallatix.Garmevo.DotNetControls
             DevExpress.XtraPrinting.PageHeaderFooter pageHeaderFooter = link.PageHeaderFooter as DevExpress.XtraPrinting.PageHeaderFooter;
             // A size of 0 means SetHeaderFooter has not captured one yet, so that font is left
             // alone.
-            if (orginalHeaderFontSize != default(float))
+            if (originalHeaderFontSize != default(float))
             {
-                pageHeaderFooter.Header.Font = new DevExpress.Drawing.DXFont(pageHeaderFooter.Header.Font.Name, orginalHeaderFontSize / scaleFactor, pageHeaderFooter.Header.Font.Style);
+                pageHeaderFooter.Header.Font = new DevExpress.Drawing.DXFont(pageHeaderFooter.Header.Font.Name, originalHeaderFontSize / scaleFactor, pageHeaderFooter.Header.Font.Style);
             }
 
-            if (orginalFooterFontSize != default(float))
+            if (originalFooterFontSize != default(float))
             {
-                pageHeaderFooter.Footer.Font = new DevExpress.Drawing.DXFont(pageHeaderFooter.Footer.Font.Name, orginalFooterFontSize / scaleFactor, pageHeaderFooter.Footer.Font.Style);
+                pageHeaderFooter.Footer.Font = new DevExpress.Drawing.DXFont(pageHeaderFooter.Footer.Font.Name, originalFooterFontSize / scaleFactor, pageHeaderFooter.Footer.Font.Style);
             }
         }
 
@@ -1674,8 +1673,8 @@ namespace Tallatix.Garmevo.DotNetControls
         private System.Drawing.Image image;
         private const int MAX_CELL_COUNT_IN_ROW = 246;
         private string strDirectoryPath;
-        private float orginalHeaderFontSize;
-        private float orginalFooterFontSize;
+        private float originalHeaderFontSize;
+        private float originalFooterFontSize;
         #endregion Private Properties
 
         #region Public Properties
@@ -1730,7 +1729,7 @@ namespace Tallatix.Garmevo.DotNetControls
             // The fields are in WaterMarkDataIndex order. GetWatermark adds a space before every
             // tab, so the trailing spaces are dropped before a field is read.
             string[] dataList = Array.ConvertAll(watermarkData.Split(Seperator), field => field.TrimEnd(' '));
-            Watermark Oldwatermark = new Watermark();
+            Watermark watermark = new Watermark();
             FontStyle fontStyle = FontStyle.Regular;
             if (dataList[(int)WaterMarkDataIndex.Bold] == "1")
             {
@@ -1753,48 +1752,48 @@ namespace Tallatix.Garmevo.DotNetControls
             // Font size and colour are parsed with the current culture. InitializeComponent sets
             // the thread culture to de-DE, so a size such as "10,5" parses as 10.5 and "10.5" does
             // not.
-            Oldwatermark.Font = new Font(dataList[(int)WaterMarkDataIndex.FontName], float.Parse(dataList[(int)WaterMarkDataIndex.FontSize],
+            watermark.Font = new Font(dataList[(int)WaterMarkDataIndex.FontName], float.Parse(dataList[(int)WaterMarkDataIndex.FontSize],
                 CultureInfo.CurrentCulture.NumberFormat), fontStyle);
             // The colour field is a signed ARGB integer as written by Color.ToArgb, e.g. -16777216
             // for opaque black.
-            Oldwatermark.ForeColor = Color.FromArgb(int.Parse(dataList[(int)WaterMarkDataIndex.FontColor], CultureInfo.CurrentCulture.NumberFormat));
+            watermark.ForeColor = Color.FromArgb(int.Parse(dataList[(int)WaterMarkDataIndex.FontColor], CultureInfo.CurrentCulture.NumberFormat));
             if (dataList[(int)WaterMarkDataIndex.ShowBehind] == "1")
             {
-                Oldwatermark.ShowBehind = true;
+                watermark.ShowBehind = true;
             }
             else
             {
-                Oldwatermark.ShowBehind = false;
+                watermark.ShowBehind = false;
             }
 
-            Oldwatermark.PageRange = dataList[(int)WaterMarkDataIndex.PageRange];
-            Oldwatermark.Text = dataList[(int)WaterMarkDataIndex.Text];
-            Oldwatermark.TextDirection = (DirectionMode)int.Parse(dataList[(int)WaterMarkDataIndex.TextDirection], CultureInfo.CurrentCulture.NumberFormat);
-            Oldwatermark.TextTransparency = int.Parse(dataList[(int)WaterMarkDataIndex.TextTransparency], CultureInfo.CurrentCulture.NumberFormat);
+            watermark.PageRange = dataList[(int)WaterMarkDataIndex.PageRange];
+            watermark.Text = dataList[(int)WaterMarkDataIndex.Text];
+            watermark.TextDirection = (DirectionMode)int.Parse(dataList[(int)WaterMarkDataIndex.TextDirection], CultureInfo.CurrentCulture.NumberFormat);
+            watermark.TextTransparency = int.Parse(dataList[(int)WaterMarkDataIndex.TextTransparency], CultureInfo.CurrentCulture.NumberFormat);
             // An image is decoded only when the field holds more than one character, so an empty
             // or one-character field means no image.
             if (dataList[(int)WaterMarkDataIndex.ImageAvail].Length != 0
                 && dataList[(int)WaterMarkDataIndex.ImageAvail].Length != 1)
             {
                 System.Drawing.Image img = System.Drawing.Image.FromStream(new MemoryStream(Convert.FromBase64String(dataList[(int)WaterMarkDataIndex.ImageAvail])));
-                Oldwatermark.Image = img;
+                watermark.Image = img;
             }
-            Oldwatermark.ImageAlign =
+            watermark.ImageAlign =
                 (ContentAlignment)int.Parse(dataList[(int)WaterMarkDataIndex.ImageAlignment], CultureInfo.CurrentCulture.NumberFormat);
 
             // Only "1" sets tiling; anything else leaves the default from the new Watermark.
             if (dataList[(int)WaterMarkDataIndex.ImageTiling] == "1")
             {
-                Oldwatermark.ImageTiling = true;
+                watermark.ImageTiling = true;
             }
 
-            Oldwatermark.ImageTransparency = int.Parse(dataList[(int)WaterMarkDataIndex.ImageTransparency], CultureInfo.CurrentCulture.NumberFormat);
-            Oldwatermark.ImageViewMode = (ImageViewMode)int.Parse(dataList[(int)WaterMarkDataIndex.ImageViewMode],
+            watermark.ImageTransparency = int.Parse(dataList[(int)WaterMarkDataIndex.ImageTransparency], CultureInfo.CurrentCulture.NumberFormat);
+            watermark.ImageViewMode = (ImageViewMode)int.Parse(dataList[(int)WaterMarkDataIndex.ImageViewMode],
                 CultureInfo.CurrentCulture.NumberFormat);
             // This also applies the parsed watermark to the printing system. It then returns the
             // same object, which the caller copies again as its "before" snapshot.
-            ps.Watermark.CopyFrom(Oldwatermark);
-            return Oldwatermark;
+            ps.Watermark.CopyFrom(watermark);
+            return watermark;
         }
 
         private static string GetWatermark(PrintingSystem ps)

@@ -1104,7 +1104,7 @@ namespace Tallatix.Garmevo.DotNetControls
 					
 						if(bIsVisibleRow)
 						{
-							float fLVExcelCol = 0;
+							float fRowHeight = 0;
 							for(int iCount=0;iCount<(int)ReportHeaderArea.Right+1;iCount++)
 							{
 								if(isHavingValue[iCount])
@@ -1128,17 +1128,17 @@ namespace Tallatix.Garmevo.DotNetControls
 									{
 										// In Excel one TableRow holds the bricks of all areas.
 										if(null == ExcelRow) ExcelRow	= new TableRow();
-										ExcelRow.Bricks.Add(CreateTextBrick(kReportInfo[iCount],ref fLVExcelCol));
+										ExcelRow.Bricks.Add(CreateTextBrick(kReportInfo[iCount],ref fRowHeight));
 									}
 									else
 									{
 										kReportInfo[iCount].xCord = (int)fXCord;
 										kReportInfo[iCount].yCord = (int)fYCord;
-										gr.DrawBrick(CreateTextBrick(kReportInfo[iCount],ref fLVExcelCol));
+										gr.DrawBrick(CreateTextBrick(kReportInfo[iCount],ref fRowHeight));
 										// In preview the next brick gets the height of the
 										// previous one, and that height moves Y down after the
 										// row.
-										fLVExcelCol = kReportInfo[iCount].Height;
+										fRowHeight = kReportInfo[iCount].Height;
 
 										fXCord +=  kReportInfo[iCount].Width;
 									}
@@ -1148,13 +1148,13 @@ namespace Tallatix.Garmevo.DotNetControls
 							{
 								foreach(Brick b in ExcelRow.Bricks)
 								{
-									if(b.Rect.Height != fLVExcelCol)
+									if(b.Rect.Height != fRowHeight)
 									{
-										b.Rect = new RectangleF(b.Rect.X,b.Rect.Y,b.Rect.Width,fLVExcelCol);
+										b.Rect = new RectangleF(b.Rect.X,b.Rect.Y,b.Rect.Width,fRowHeight);
 									}
 								}
 							}
-							fYCord += fLVExcelCol;
+							fYCord += fRowHeight;
 						}
 						// Area data is reset after every row, drawn or hidden, so the next header
 						// row starts empty.
@@ -2606,7 +2606,7 @@ namespace Tallatix.Garmevo.DotNetControls
 				int iVirtualColIndex	= -1;
 				int iVirtualBrdColIndex = -1;
 
-				float iCellHeight		= 0;
+				float fCellHeight		= 0;
 
 				TableRow DetailAreaRow	= new TableRow();
 
@@ -2682,7 +2682,7 @@ namespace Tallatix.Garmevo.DotNetControls
 							{
 								cellData.Width				= (defaultPreviewData.maxIndentationLevel-1)*defaultPreviewData.indentWidth;
 							}
-							Brick space = CreateTextBrick(cellData,ref iCellHeight);
+							Brick space = CreateTextBrick(cellData,ref fCellHeight);
 
 							if(IsExcelExport)
 							{
@@ -2726,7 +2726,7 @@ namespace Tallatix.Garmevo.DotNetControls
 
 										CellData1.brickData.xCord			= iPageXCord;
 										DrawCellArea(gr, CellData1,iCurPrintCol,iVirtualColIndex,
-											iVirtualBrdColIndex,true,ref  iCellHeight,ref DetailAreaRow,ref iCellCountinRow);
+											iVirtualBrdColIndex,true,ref  fCellHeight,ref DetailAreaRow,ref iCellCountinRow);
 										CellData1.brickData.treeImageIndex	= -1;
 										iPageXCord += (int)CellData1.brickData.Width;
 
@@ -2949,7 +2949,7 @@ namespace Tallatix.Garmevo.DotNetControls
 					iCurPrintCol--;
 					
 					DrawCellArea(gr, CellData1,iCurPrintCol,iVirtualColIndex,iVirtualBrdColIndex,true,
-						ref  iCellHeight,ref DetailAreaRow,ref iCellCountinRow);
+						ref  fCellHeight,ref DetailAreaRow,ref iCellCountinRow);
 					CellData1.brickData.treeImageIndex	= -1;
 					iPageXCord 									     += (int)CellData1.brickData.Width;
 
@@ -2970,9 +2970,9 @@ namespace Tallatix.Garmevo.DotNetControls
 				{
 					foreach(Brick brick in DetailAreaRow.Bricks)
 					{
-						if(brick.Rect.Height != iCellHeight)
+						if(brick.Rect.Height != fCellHeight)
 						{
-							brick.Rect = new RectangleF(brick.Rect.X,brick.Rect.Y,brick.Rect.Width,iCellHeight);
+							brick.Rect = new RectangleF(brick.Rect.X,brick.Rect.Y,brick.Rect.Width,fCellHeight);
 						}
 					}
 				}
@@ -3228,7 +3228,7 @@ namespace Tallatix.Garmevo.DotNetControls
 		}
 
 		private void DrawCellArea(DevExpress.XtraPrinting.BrickGraphics gr, CombineBrickData cCellData,int iCellIndex,int iVirtualColIndex,
-								int iVirtualBrdColIndex,bool isGropuRow,ref float fMaxCellHeight,
+								int iVirtualBrdColIndex,bool isGroupRow,ref float fMaxCellHeight,
 								ref TableRow DetailAreaRow,ref int iCellCountinRow)
 		{
 			try
@@ -3251,7 +3251,7 @@ namespace Tallatix.Garmevo.DotNetControls
 							eaBrick = gr.DrawBrick(eaBrick);
 							// Bricks are marked separable in group rows, and whenever the columns
 							// are scaled, so the printing engine may split them across pages.
-							if(isGropuRow == true || fColWidthScaleFactor != 1.0f)
+							if(isGroupRow == true || fColWidthScaleFactor != 1.0f)
 							{
 							
 								eaBrick.Separable = true;
@@ -3269,9 +3269,9 @@ namespace Tallatix.Garmevo.DotNetControls
 					cEachData = new CombineBrickData();
 
 					int iXCord			= cCellData.brickData.xCord;
-					float iWidth		= cCellData.brickData.Width;
+					float fWidth		= cCellData.brickData.Width;
 					int iIndex			= 0;
-					int iPaddedSpaces	= (int)defaultPreviewData.EachColVWidth[iCellIndex];
+					int iVirtualColWidth	= (int)defaultPreviewData.EachColVWidth[iCellIndex];
 					int iNoTimes		= 0;
 					// Check the no of cells to be printed
 					SizeF stringSize	= MeasureStringExtent(gr, cCellData.brickData.cellText
@@ -3279,34 +3279,34 @@ namespace Tallatix.Garmevo.DotNetControls
 					// Works out how many extra virtual slots the text spills into beyond its own.
 					// Example: text 130 wide, border width 1 and slot width 50 give (130 + 2 - 50)
 					// / 50 = 1.64, rounded up to 2 extra slots.
-					if((stringSize.Width+cCellData.brickData.BorderWidth*2) > iPaddedSpaces)
+					if((stringSize.Width+cCellData.brickData.BorderWidth*2) > iVirtualColWidth)
 					{
 
 						iNoTimes = (int)Math.Ceiling(((stringSize.Width+
-							cCellData.brickData.BorderWidth*2) - iPaddedSpaces)/
-														iPaddedSpaces);
+							cCellData.brickData.BorderWidth*2) - iVirtualColWidth)/
+														iVirtualColWidth);
 					}
 
 					// Splits the cell into slots of EachColVWidth until the scaled width is used
 					// up. The last slot takes whatever is left, so the slot widths always add up
 					// to the cell width.
-					while(iWidth > 0)
+					while(fWidth > 0)
 					{
 						cEachData = cCellData;
 						cEachData.brickData.xCord = iXCord;
 						cEachData.brickData.Alignment = HorzAlignment.Far;
 						// Every slot except the last drops its right border, so no separators show
 						// inside one logical cell.
-						if(iWidth > iPaddedSpaces)
+						if(fWidth > iVirtualColWidth)
 						{
-							cEachData.brickData.Width = iPaddedSpaces;
+							cEachData.brickData.Width = iVirtualColWidth;
 							cEachData.brickData.BorderSide = RemoveRightBorder(cEachData.brickData.BorderSide);
-							cEachData.BorderWidth = iPaddedSpaces;
+							cEachData.BorderWidth = iVirtualColWidth;
 						}
 						else
 						{
-							cEachData.brickData.Width = iWidth;
-							cEachData.BorderWidth = iWidth;
+							cEachData.brickData.Width = fWidth;
+							cEachData.BorderWidth = fWidth;
 						}
 						// Slots just before the virtual column that the text spills into are
 						// skipped without drawing, because the widened virtual-column brick covers
@@ -3325,10 +3325,10 @@ namespace Tallatix.Garmevo.DotNetControls
 						// still left in the cell.
 						if(iIndex == iVirtualColIndex)
 						{
-							cEachData.brickData.Width = (iNoTimes+1)*iPaddedSpaces;
-							if(cEachData.brickData.Width > iWidth)
+							cEachData.brickData.Width = (iNoTimes+1)*iVirtualColWidth;
+							if(cEachData.brickData.Width > fWidth)
 							{
-								cEachData.brickData.Width = iWidth;
+								cEachData.brickData.Width = fWidth;
 							}
 							cEachData.BorderWidth = cEachData.brickData.Width;
 							// When the border belongs to a different virtual slot, the text slot
@@ -3371,7 +3371,7 @@ namespace Tallatix.Garmevo.DotNetControls
 							}
 						}
 						iXCord += (int)cEachData.brickData.Width;
-						iWidth -= cEachData.brickData.Width;
+						fWidth -= cEachData.brickData.Width;
 						iIndex++;			
 					}
 				}
