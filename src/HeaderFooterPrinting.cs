@@ -81,7 +81,7 @@ namespace Tallatix.Garmevo.DotNetControls
             }
             catch (NullReferenceException NRE)
             {
-                Tallatix.Garmevo.DotNetControls.Logger.WriteLogEntry(rsManager.GetString("msgError") + "HeaderFooterPrinting - "
+                Logger.WriteLogEntry(rsManager.GetString("msgError") + "HeaderFooterPrinting - "
                             + NRE.Message, LoggingLevel.LevelError);
             }          
         }
@@ -100,12 +100,12 @@ namespace Tallatix.Garmevo.DotNetControls
             }
             catch (System.ObjectDisposedException ODE)
             {
-                Tallatix.Garmevo.DotNetControls.Logger.WriteLogEntry(rsManager.GetString("msgError") + "Dispose - "
+                Logger.WriteLogEntry(rsManager.GetString("msgError") + "Dispose - "
                             + ODE.Message, LoggingLevel.LevelError);
             }
             catch (Exception Ex)
             {
-                Tallatix.Garmevo.DotNetControls.Logger.WriteLogEntry(rsManager.GetString("msgError") + "Dispose - "
+                Logger.WriteLogEntry(rsManager.GetString("msgError") + "Dispose - "
                                         + Ex.Message, LoggingLevel.LevelError);
             }
             finally
@@ -384,17 +384,17 @@ namespace Tallatix.Garmevo.DotNetControls
             }
             catch (XmlException XE)
             {
-                Tallatix.Garmevo.DotNetControls.Logger.WriteLogEntry(rsManager.GetString("msgError") + "HeaderFooterData - "
+                Logger.WriteLogEntry(rsManager.GetString("msgError") + "HeaderFooterData - "
                             + XE.Message, LoggingLevel.LevelError);
             }
             catch (NullReferenceException NRE)
             {
-                Tallatix.Garmevo.DotNetControls.Logger.WriteLogEntry(rsManager.GetString("msgError") + "HeaderFooterData - "
+                Logger.WriteLogEntry(rsManager.GetString("msgError") + "HeaderFooterData - "
                             + NRE.Message, LoggingLevel.LevelError);
             }
             catch (Exception E)
             {
-                Tallatix.Garmevo.DotNetControls.Logger.WriteLogEntry(rsManager.GetString("msgError") + "HeaderFooterData - "
+                Logger.WriteLogEntry(rsManager.GetString("msgError") + "HeaderFooterData - "
                             + E.Message, LoggingLevel.LevelError);
             }
         }
@@ -506,7 +506,7 @@ namespace Tallatix.Garmevo.DotNetControls
             }
             catch(NullReferenceException NRE)
             {
-                Tallatix.Garmevo.DotNetControls.Logger.WriteLogEntry(rsManager.GetString("msgError") + "SetFontStyle - "
+                Logger.WriteLogEntry(rsManager.GetString("msgError") + "SetFontStyle - "
                 + NRE.Message, LoggingLevel.LevelError);
             }
             return fontstyle;
@@ -797,7 +797,7 @@ namespace Tallatix.Garmevo.DotNetControls
             }
             catch (NullReferenceException NRE)
             {
-                Tallatix.Garmevo.DotNetControls.Logger.WriteLogEntry(rsManager.GetString("msgError") + "processHFArea - "
+                Logger.WriteLogEntry(rsManager.GetString("msgError") + "processHFArea - "
                             + NRE.Message, LoggingLevel.LevelError);
             }
             return szReturn;
@@ -829,7 +829,7 @@ namespace Tallatix.Garmevo.DotNetControls
             }
             catch (NullReferenceException NRE)
             {
-                Tallatix.Garmevo.DotNetControls.Logger.WriteLogEntry(rsManager.GetString("msgError") + "processHFAlignment - "
+                Logger.WriteLogEntry(rsManager.GetString("msgError") + "processHFAlignment - "
                             + NRE.Message, LoggingLevel.LevelError);
             }
         }
@@ -859,7 +859,7 @@ namespace Tallatix.Garmevo.DotNetControls
             catch (Exception ex)
             {
                 // Failures here are logged under the name "processHFAlignment".
-                Tallatix.Garmevo.DotNetControls.Logger.WriteLogEntry(rsManager.GetString("msgError") + "processHFAlignment - "
+                Logger.WriteLogEntry(rsManager.GetString("msgError") + "processHFAlignment - "
                             + ex.Message, LoggingLevel.LevelError);
                 if (map != null)
                     map.Dispose();

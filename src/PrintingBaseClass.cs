@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Tallatix.Garmevo.DotNetControls;
 using System.Data;
 using System.Globalization;
 using System.Text;
