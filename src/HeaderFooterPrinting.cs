@@ -574,7 +574,7 @@ namespace Tallatix.Garmevo.DotNetControls
                             // from other scripts make the piece plain text instead of an image.
                             for (int chrIndex = 0; chrIndex < szImageStr.Length; chrIndex++)
                             {
-                                if ((szImageStr[chrIndex] < 48) || (szImageStr[chrIndex] > 57))
+                                if ((szImageStr[chrIndex] < '0') || (szImageStr[chrIndex] > '9'))
                                 {
                                     bIsIntegerImgIndex = false;
                                 }
