@@ -1991,8 +1991,8 @@ namespace Tallatix.Garmevo.DotNetControls
 
 				float fRowHeight		= 0;
 
-				float fRowWidth			= 0;
-				float fRowWidth1		= 0;
+				float fLeftBrickWidth			= 0;
+				float fRightBrickWidth		= 0;
 
 				TotalRowInfo.brickData	= CellDataInfo;
 				TotalRowInfo.bOnlyText	= true;
@@ -2095,25 +2095,25 @@ namespace Tallatix.Garmevo.DotNetControls
 						{
 							case(LVAlignment.JUSTIFY_LEFT):
 								TotalRowInfo.brickData.Width = iLeftAreaWidth;
-								fRowWidth					 = iLeftAreaWidth;
+								fLeftBrickWidth					 = iLeftAreaWidth;
 								switch((LVAlignment)defaultPreviewData.RightArea.iAreaAlignment)
 								{
 									case(LVAlignment.JUSTIFY_LEFT):
-										fRowWidth1				= iMiddleAreaWidth + iRightAreaWidth;
+										fRightBrickWidth				= iMiddleAreaWidth + iRightAreaWidth;
 										break;
 									case(LVAlignment.JUSTIFY_RIGHT):
-										fRowWidth1				= iRightAreaWidth;
+										fRightBrickWidth				= iRightAreaWidth;
 										break;
 								}
 								break;
 							case(LVAlignment.JUSTIFY_RIGHT):
 								TotalRowInfo.brickData.Width = iMiddleAreaWidth + iLeftAreaWidth;
-								fRowWidth					 = iMiddleAreaWidth + iLeftAreaWidth;
+								fLeftBrickWidth					 = iMiddleAreaWidth + iLeftAreaWidth;
 								TotalRowInfo.brickData.Alignment	= HorzAlignment.Far;
-								fRowWidth1				= iRightAreaWidth;
+								fRightBrickWidth				= iRightAreaWidth;
 								break;
 						}
-						fRowWidth	= TotalRowInfo.brickData.Width = (int)fRowWidth;
+						fLeftBrickWidth	= TotalRowInfo.brickData.Width = (int)fLeftBrickWidth;
 						LeftAreaBrick = CreateTextImageBrick(TotalRowInfo,ref fRowHeight);
 						// CellDataInfo is restored after each area brick is built, so per-cell
 						// font, colour and format do not leak into the next area.
@@ -2122,11 +2122,11 @@ namespace Tallatix.Garmevo.DotNetControls
 					else if(TotalRowInfo.brickData.cellText.Length > 0 && RightAreaBrick == null)
 					{
 						TotalRowInfo.brickData.BorderSide	= BorderSide.Right;
-						TotalRowInfo.brickData.Width		= fRowWidth1;
+						TotalRowInfo.brickData.Width		= fRightBrickWidth;
 						// When the right brick also covers the middle area, trailing spaces about
 						// as wide as the middle area are added. Example: middle 120 and space
 						// width 4 give 30 spaces.
-						if(fRowWidth1 > iRightAreaWidth)
+						if(fRightBrickWidth > iRightAreaWidth)
 						{
 							SizeF charSize = MeasureStringExtent(gr, " ", TotalRowInfo.brickData.CellFont);
 							int iPadCount = (int)Math.Ceiling(iMiddleAreaWidth/(charSize.Width)) ;
@@ -2181,7 +2181,7 @@ namespace Tallatix.Garmevo.DotNetControls
 						{		
 							// The right area brick ends at the table's right edge, measured from
 							// the centred page start.
-							eaBrick = gr.DrawBrick(eaBrick, new RectangleF(iPageXCord + iTotalScaledColumnWidth - fRowWidth1, 
+							eaBrick = gr.DrawBrick(eaBrick, new RectangleF(iPageXCord + iTotalScaledColumnWidth - fRightBrickWidth, 
 							eaBrick.Rect.Y,eaBrick.Rect.Width,eaBrick.Rect.Height));	
 							eaBrick.Separable = true;
 						}
@@ -2235,13 +2235,13 @@ namespace Tallatix.Garmevo.DotNetControls
 				{
 					iPageXCord	= (int)((gr.ClientPageSize.Width - iTotalScaledColumnWidth)/2);
 				}
-				CombineBrickData CellData1;
-				CellData1				= new CombineBrickData();
-				CellData1.brickData		= CellDataInfo;
-				CellData1.bOnlyText		= true;
-				CellData1.BottomBorder	= BasicBorderStyle.None;
-				CellData1.TopBorder		= BasicBorderStyle.None;
-				CellData1.RightBorder	= SepratorStyle.Line;
+				CombineBrickData CurCellData;
+				CurCellData				= new CombineBrickData();
+				CurCellData.brickData		= CellDataInfo;
+				CurCellData.bOnlyText		= true;
+				CurCellData.BottomBorder	= BasicBorderStyle.None;
+				CurCellData.TopBorder		= BasicBorderStyle.None;
+				CurCellData.RightBorder	= SepratorStyle.Line;
 
 				int iVirtualColIndex	= -1;
 				int iVirtualBrdColIndex = -1;
@@ -2258,18 +2258,18 @@ namespace Tallatix.Garmevo.DotNetControls
 				{
 					// Each cell starts again from the row template, so per-cell format from the
 					// previous cell does not carry over.
-					CellData1.brickData					= CellDataInfo;
-					CellData1.brickData.Width			= (int)ScaledColumns[iCurPrintCol];
-					if(IsExcelExport && CellData1.brickData.Width < (int)defaultPreviewData.minColumnWidth[iCurPrintCol])
+					CurCellData.brickData					= CellDataInfo;
+					CurCellData.brickData.Width			= (int)ScaledColumns[iCurPrintCol];
+					if(IsExcelExport && CurCellData.brickData.Width < (int)defaultPreviewData.minColumnWidth[iCurPrintCol])
 					{
-						CellData1.brickData.Width = (int)defaultPreviewData.minColumnWidth[iCurPrintCol];
+						CurCellData.brickData.Width = (int)defaultPreviewData.minColumnWidth[iCurPrintCol];
 					}
 
-					CellData1.imageAlignment			= GetIconAlignment
+					CurCellData.imageAlignment			= GetIconAlignment
 																					((int)defaultPreviewData.iconAlignment[iCurPrintCol]);
-					CellData1.brickData.Alignment		= GetHrzAlignment(
+					CurCellData.brickData.Alignment		= GetHrzAlignment(
 																						(LVAlignment)(defaultPreviewData.alignment[iCurPrintCol]));
-					CellData1.RightBorder	= (SepratorStyle)(defaultPreviewData.EachColSeprator[iCurPrintCol]);
+					CurCellData.RightBorder	= (SepratorStyle)(defaultPreviewData.EachColSeprator[iCurPrintCol]);
 
 					XmlNodeList CellInfo = xmlMemberNode.ChildNodes;
 
@@ -2281,13 +2281,13 @@ namespace Tallatix.Garmevo.DotNetControls
 						BrickData cellData			= SetDefaultBrickData();
 						cellData.cellText			= " ";
 						cellData.TextExtent			= gr.MeasureString(cellData.cellText);
-						cellData.Height				= CellData1.brickData.Height;
-						cellData.ForeColor			= CellData1.brickData.ForeColor;
-						cellData.BkgColor			= CellData1.brickData.BkgColor;
+						cellData.Height				= CurCellData.brickData.Height;
+						cellData.ForeColor			= CurCellData.brickData.ForeColor;
+						cellData.BkgColor			= CurCellData.brickData.BkgColor;
 
 						cellData.xCord				= iPageXCord;
-						cellData.yCord				= CellData1.brickData.yCord;
-						cellData.BorderSide			= RemoveRightBorder(CellData1.brickData.BorderSide);
+						cellData.yCord				= CurCellData.brickData.yCord;
+						cellData.BorderSide			= RemoveRightBorder(CurCellData.brickData.BorderSide);
 						cellData.BorderColor		= defaultPreviewData.borderColor;
 						
 						if(iIndentationLevel < defaultPreviewData.maxIndentationLevel)
@@ -2316,8 +2316,8 @@ namespace Tallatix.Garmevo.DotNetControls
 							}
 							space.Separable = true;
 							iPageXCord += (int)cellData.Width;
-							CellData1.brickData.Width -= cellData.Width;
-							CellData1.brickData.BorderSide = RemoveLeftBorder(CellData1.brickData.BorderSide );
+							CurCellData.brickData.Width -= cellData.Width;
+							CurCellData.brickData.BorderSide = RemoveLeftBorder(CurCellData.brickData.BorderSide );
 						}
 						// Counts one brick per indent level, clamped the same way as the width.
 						iCellCountinRow += (iIndentationLevel< defaultPreviewData.maxIndentationLevel?iIndentationLevel:defaultPreviewData.maxIndentationLevel);
@@ -2327,17 +2327,17 @@ namespace Tallatix.Garmevo.DotNetControls
 						switch(node.Name)
 						{
 							case("CellData"):
-								CellData1.brickData.cellText	= node.InnerText;
+								CurCellData.brickData.cellText	= node.InnerText;
 								if(IsExcelExport)
 								{
 									if(fPadSpace != 0)
 									{
-										SizeF charSize = MeasureStringExtent(gr, " ", CellData1.brickData.CellFont);
+										SizeF charSize = MeasureStringExtent(gr, " ", CurCellData.brickData.CellFont);
 										// Pads with enough spaces to cover the indent width.
 										// Example: indent 24 with space width 5 gives 5 spaces.
 										int iNoOfCharToPad = (int)Math.Ceiling(fPadSpace/(charSize.Width));
-										CellData1.brickData.cellText	= 
-										CellData1.brickData.cellText.PadLeft(iNoOfCharToPad + CellData1.brickData.cellText.Length,' ');
+										CurCellData.brickData.cellText	= 
+										CurCellData.brickData.cellText.PadLeft(iNoOfCharToPad + CurCellData.brickData.cellText.Length,' ');
 										fPadSpace = 0;
 									}
 								}
@@ -2349,43 +2349,43 @@ namespace Tallatix.Garmevo.DotNetControls
 									{
 										case("Color"):
 											int iColor									= int.Parse(node2.InnerText,CultureInfo.CurrentCulture);
-											CellData1.brickData.ForeColor				= SetColor(iColor);
+											CurCellData.brickData.ForeColor				= SetColor(iColor);
 											break;
 										case("FontStyle"):
 											int iFontStyle								= int.Parse(node2.InnerText,CultureInfo.CurrentCulture);
-											CellData1.brickData.CellFont				= EditFontStyle(CellData1.brickData.CellFont,
+											CurCellData.brickData.CellFont				= EditFontStyle(CurCellData.brickData.CellFont,
 																												iFontStyle,false);
 											break;
 										case("Font"):
 											long iFontHandle							= long.Parse(node2.InnerText,CultureInfo.CurrentCulture);
-											CellData1.brickData.CellFont				= CreateFontFromHandle(new IntPtr(iFontHandle));
+											CurCellData.brickData.CellFont				= CreateFontFromHandle(new IntPtr(iFontHandle));
 											break;
 										case("Alignment"):
 											int iAlignmentType							= int.Parse(node2.InnerText,CultureInfo.CurrentCulture);
-											CellData1.brickData.Alignment				= GetHrzAlignment((LVAlignment)iAlignmentType);
+											CurCellData.brickData.Alignment				= GetHrzAlignment((LVAlignment)iAlignmentType);
 											break;
 										case("CellBorders"):
 											if(int.Parse(node2.InnerText,CultureInfo.CurrentCulture) != 0)
 											{
-												CellData1.bIsCellBorder						= true;
+												CurCellData.bIsCellBorder						= true;
 											}
-											CellData1.BorderWidth						= (int)ScaledColumns[iCurPrintCol];
-											if(IsExcelExport && CellData1.BorderWidth < (int)defaultPreviewData.minColumnWidth[iCurPrintCol])
+											CurCellData.BorderWidth						= (int)ScaledColumns[iCurPrintCol];
+											if(IsExcelExport && CurCellData.BorderWidth < (int)defaultPreviewData.minColumnWidth[iCurPrintCol])
 											{
-												CellData1.BorderWidth = (int)defaultPreviewData.minColumnWidth[iCurPrintCol];
+												CurCellData.BorderWidth = (int)defaultPreviewData.minColumnWidth[iCurPrintCol];
 											}
 											break;
 										case("CellBorderTopStyle"):
 											int iTopStyle								= int.Parse(node2.InnerText,CultureInfo.CurrentCulture);
-											CellData1.TopBorder							= (BasicBorderStyle)iTopStyle;
+											CurCellData.TopBorder							= (BasicBorderStyle)iTopStyle;
 											break;
 										case("CellBorderBtmStyle"):
 											int iBottomStyle							= int.Parse(node2.InnerText,CultureInfo.CurrentCulture);
-											CellData1.BottomBorder						= (BasicBorderStyle)iBottomStyle;
+											CurCellData.BottomBorder						= (BasicBorderStyle)iBottomStyle;
 											break;
 										case("CellDispType"):
 											int iColTypeFormat							= int.Parse(node2.InnerText,CultureInfo.CurrentCulture);
-											CellData1.brickData	= SetStringFormatInfo(CellData1.brickData
+											CurCellData.brickData	= SetStringFormatInfo(CurCellData.brickData
 																						,iColTypeFormat
 																						,false);
 											break;
@@ -2393,14 +2393,14 @@ namespace Tallatix.Garmevo.DotNetControls
 										{
 											XmlNodeList IconInfo = node2.ChildNodes;
 											
-											if(CellData1.ImageList == null)
+											if(CurCellData.ImageList == null)
 											{
-												CellData1.ImageList	= new ArrayList();
+												CurCellData.ImageList	= new ArrayList();
 											}
-											CellData1.ImageList.Add(-1);
-											CellData1.ImageList.Add(-1);
-											CellData1.ImageList.Add(-1);
-											CellData1.ImageList.Add(-1);
+											CurCellData.ImageList.Add(-1);
+											CurCellData.ImageList.Add(-1);
+											CurCellData.ImageList.Add(-1);
+											CurCellData.ImageList.Add(-1);
 
 											int iIndex = 0,iEnd=0;
 
@@ -2448,28 +2448,28 @@ namespace Tallatix.Garmevo.DotNetControls
 													iconIds.Add(iIconId);
 												}
 												
-												CellData1.ImageList.Insert(iIndex, iIconId);
+												CurCellData.ImageList.Insert(iIndex, iIconId);
 
-												CellData1.bOnlyText		= false;
+												CurCellData.bOnlyText		= false;
 												iIndex					= 0;
 											}
-											int iListCount = CellData1.ImageList.Count-1;
+											int iListCount = CurCellData.ImageList.Count-1;
 											while(iListCount > iEnd)
 											{
-												CellData1.ImageList.RemoveAt(iListCount);
+												CurCellData.ImageList.RemoveAt(iListCount);
 												iListCount--;
 											}
 											break;
 										}
 										case("TreeIcon"):
 										{
-											CellData1.brickData.treeImageIndex	= int.Parse(node2.InnerText,CultureInfo.CurrentCulture);
+											CurCellData.brickData.treeImageIndex	= int.Parse(node2.InnerText,CultureInfo.CurrentCulture);
 
 											// Retrieve the tree icon																	
 											PrintDialogActionEventArgs kArgs	
 												= new PrintDialogActionEventArgs
 												(PrintDialogActionType.GetIconBitmap,
-												CellData1.brickData.treeImageIndex);
+												CurCellData.brickData.treeImageIndex);
 											RaiseActionEvent(null, kArgs);
 											Bitmap kFromBitmap	= 
 												Image.FromHbitmap(kArgs.HandleBitmap);
@@ -2478,12 +2478,12 @@ namespace Tallatix.Garmevo.DotNetControls
 											Color kTransparent	= kFromBitmap.GetPixel(1,1);
 											kFromBitmap.MakeTransparent(kTransparent);
 
-											if(null != CellData1.brickData.treeImage)
+											if(null != CurCellData.brickData.treeImage)
 											{
-												CellData1.brickData.treeImage.Dispose();
-												CellData1.brickData.treeImage = null;
+												CurCellData.brickData.treeImage.Dispose();
+												CurCellData.brickData.treeImage = null;
 											}
-											CellData1.brickData.treeImage	= kFromBitmap;
+											CurCellData.brickData.treeImage	= kFromBitmap;
 											break;
 										}
 										case("VColIndex"):
@@ -2498,8 +2498,8 @@ namespace Tallatix.Garmevo.DotNetControls
 											if(int.Parse(node2.InnerText,CultureInfo.CurrentCulture) == 1)
 											{
 												// Append it only if active
-												CellData1.brickData.cellText = 
-														CellData1.brickData.cellText +childDataStr;
+												CurCellData.brickData.cellText = 
+														CurCellData.brickData.cellText +childDataStr;
 											}
 											break;
 									}
@@ -2507,10 +2507,10 @@ namespace Tallatix.Garmevo.DotNetControls
 								break;
 						}
 					}
-					CellData1.brickData.xCord			= iPageXCord;
+					CurCellData.brickData.xCord			= iPageXCord;
 					// The column's display type is applied after any CellDispType given in the
 					// cell, so the column type wins.
-					CellData1.brickData	= SetStringFormatInfo(CellData1.brickData
+					CurCellData.brickData	= SetStringFormatInfo(CurCellData.brickData
 																			,(int)defaultPreviewData.colType[iCurPrintCol]
 																			,false);
 
@@ -2521,24 +2521,24 @@ namespace Tallatix.Garmevo.DotNetControls
 					{
 						if(defaultPreviewData.bIsFlatList)
 						{
-							if(CellData1.ImageList != null)
+							if(CurCellData.ImageList != null)
 							{
-								CellData1.ImageList.Clear();
+								CurCellData.ImageList.Clear();
 							}
-							CellData1.bOnlyText = true;
+							CurCellData.bOnlyText = true;
 						}
-						DrawCellArea(gr, CellData1,iCurPrintCol,iVirtualColIndex,iVirtualBrdColIndex,false,
+						DrawCellArea(gr, CurCellData,iCurPrintCol,iVirtualColIndex,iVirtualBrdColIndex,false,
 										ref fCellHeight,ref DetailAreaRow,ref iCellCountinRow);
-						CellData1.brickData.treeImageIndex	= -1;
-						iPageXCord += (int)CellData1.brickData.Width;
+						CurCellData.brickData.treeImageIndex	= -1;
+						iPageXCord += (int)CurCellData.brickData.Width;
 					}
-					if(CellData1.ImageList != null)
+					if(CurCellData.ImageList != null)
 					{
-						CellData1.ImageList.Clear();
+						CurCellData.ImageList.Clear();
 					}
-					CellData1.bOnlyText			= true;
-					CellData1.BottomBorder		= BasicBorderStyle.None;
-					CellData1.TopBorder			= BasicBorderStyle.None;
+					CurCellData.bOnlyText			= true;
+					CurCellData.BottomBorder		= BasicBorderStyle.None;
+					CurCellData.TopBorder			= BasicBorderStyle.None;
 
 					iVirtualColIndex	= -1;
 					iVirtualBrdColIndex = -1;
@@ -2595,13 +2595,13 @@ namespace Tallatix.Garmevo.DotNetControls
 				{
 					iPageXCord	= (int)((gr.ClientPageSize.Width - iTotalScaledColumnWidth)/2);
 				}
-				CombineBrickData CellData1;
-				CellData1				= new CombineBrickData();
-				CellData1.brickData		= CellDataInfo;
-				CellData1.bOnlyText		= true;
-				CellData1.BottomBorder	= BasicBorderStyle.None;
-				CellData1.TopBorder		= BasicBorderStyle.None;
-				CellData1.RightBorder	= SepratorStyle.Line;
+				CombineBrickData CurCellData;
+				CurCellData				= new CombineBrickData();
+				CurCellData.brickData		= CellDataInfo;
+				CurCellData.bOnlyText		= true;
+				CurCellData.BottomBorder	= BasicBorderStyle.None;
+				CurCellData.TopBorder		= BasicBorderStyle.None;
+				CurCellData.RightBorder	= SepratorStyle.Line;
 				
 				int iVirtualColIndex	= -1;
 				int iVirtualBrdColIndex = -1;
@@ -2665,13 +2665,13 @@ namespace Tallatix.Garmevo.DotNetControls
 							BrickData cellData			= SetDefaultBrickData();
 							cellData.cellText			= " ";
 							cellData.TextExtent			= gr.MeasureString(cellData.cellText);
-							cellData.Height				= CellData1.brickData.Height;
-							cellData.ForeColor			= CellData1.brickData.ForeColor;
-							cellData.BkgColor			= CellData1.brickData.BkgColor;
+							cellData.Height				= CurCellData.brickData.Height;
+							cellData.ForeColor			= CurCellData.brickData.ForeColor;
+							cellData.BkgColor			= CurCellData.brickData.BkgColor;
 
 							cellData.xCord				= iPageXCord;
-							cellData.yCord				= CellData1.brickData.yCord;
-							cellData.BorderSide			= RemoveRightBorder(CellData1.brickData.BorderSide);
+							cellData.yCord				= CurCellData.brickData.yCord;
+							cellData.BorderSide			= RemoveRightBorder(CurCellData.brickData.BorderSide);
 							cellData.BorderColor		= defaultPreviewData.borderColor;
 						
 							if(iIndentationLevel < defaultPreviewData.maxIndentationLevel)
@@ -2714,26 +2714,26 @@ namespace Tallatix.Garmevo.DotNetControls
 										// the next merged brick.
 										if(IsExcelExport && (int)ScaledColumns[iCurPrintCol] < (int)defaultPreviewData.minColumnWidth[iCurPrintCol])
 										{
-											CellData1.brickData.Width			= fTotalColWidth -
+											CurCellData.brickData.Width			= fTotalColWidth -
 															(int)defaultPreviewData.minColumnWidth[iCurPrintCol];
 										}
 										else
 										{
-											CellData1.brickData.Width			= fTotalColWidth -
+											CurCellData.brickData.Width			= fTotalColWidth -
 																							(int)ScaledColumns[iCurPrintCol];
 										}
 
 
-										CellData1.brickData.xCord			= iPageXCord;
-										DrawCellArea(gr, CellData1,iCurPrintCol,iVirtualColIndex,
+										CurCellData.brickData.xCord			= iPageXCord;
+										DrawCellArea(gr, CurCellData,iCurPrintCol,iVirtualColIndex,
 											iVirtualBrdColIndex,true,ref  fCellHeight,ref DetailAreaRow,ref iCellCountinRow);
-										CellData1.brickData.treeImageIndex	= -1;
-										iPageXCord += (int)CellData1.brickData.Width;
+										CurCellData.brickData.treeImageIndex	= -1;
+										iPageXCord += (int)CurCellData.brickData.Width;
 
-										if(CellData1.bOnlyText == false && CellData1.ImageList != null)
+										if(CurCellData.bOnlyText == false && CurCellData.ImageList != null)
 										{
-											CellData1.ImageList.Clear();
-											CellData1.bOnlyText = true;
+											CurCellData.ImageList.Clear();
+											CurCellData.bOnlyText = true;
 										}
 										if(IsExcelExport && (int)ScaledColumns[iCurPrintCol] < (int)defaultPreviewData.minColumnWidth[iCurPrintCol])
 										{
@@ -2743,25 +2743,25 @@ namespace Tallatix.Garmevo.DotNetControls
 										{
 											fTotalColWidth = (int)ScaledColumns[iCurPrintCol];
 										}
-										CellData1.imageAlignment		= GetIconAlignment
+										CurCellData.imageAlignment		= GetIconAlignment
 											((int)defaultPreviewData.iconAlignment[iCurPrintCol]);
 									}
 									bCellHaveValue = true;
 
-									CellData1.brickData					= CellDataInfo;
-									CellData1.brickData.cellText		= node.InnerText;
-									CellData1.iNoLeftPaddingChar		= iPaddedSpaces;
+									CurCellData.brickData					= CellDataInfo;
+									CurCellData.brickData.cellText		= node.InnerText;
+									CurCellData.iNoLeftPaddingChar		= iPaddedSpaces;
 									iPaddedSpaces						= 0;
 
-									CellData1.brickData.Alignment		= GetHrzAlignment(LVAlignment.JUSTIFY_LEFT);
+									CurCellData.brickData.Alignment		= GetHrzAlignment(LVAlignment.JUSTIFY_LEFT);
 												
-									CellData1.brickData					= SetStringFormatInfo(CellData1.brickData
+									CurCellData.brickData					= SetStringFormatInfo(CurCellData.brickData
 																							,(int)defaultPreviewData.colType[iCurPrintCol]
 																							,false);
 
 									if(iIndentationLevel > 1)
 									{
-										CellData1.brickData.BorderSide	= RemoveLeftBorder(CellData1.brickData.BorderSide);
+										CurCellData.brickData.BorderSide	= RemoveLeftBorder(CurCellData.brickData.BorderSide);
 									}
 								}
 								else
@@ -2781,46 +2781,46 @@ namespace Tallatix.Garmevo.DotNetControls
 										{
 											case("Color"):
 												int iColor									= int.Parse(node2.InnerText,CultureInfo.CurrentCulture);
-												CellData1.brickData.ForeColor				= SetColor(iColor);
+												CurCellData.brickData.ForeColor				= SetColor(iColor);
 												break;
 											case("FontStyle"):
 												int iFontStyle								= int.Parse(node2.InnerText,CultureInfo.CurrentCulture);
-												CellData1.brickData.CellFont				= EditFontStyle(CellData1.brickData.CellFont,
+												CurCellData.brickData.CellFont				= EditFontStyle(CurCellData.brickData.CellFont,
 													iFontStyle,false);
 												break;
 											case("Font"):
 												long iFontHandle							= long.Parse(node2.InnerText,CultureInfo.CurrentCulture);
-												CellData1.brickData.CellFont				= CreateFontFromHandle(new IntPtr(iFontHandle));
+												CurCellData.brickData.CellFont				= CreateFontFromHandle(new IntPtr(iFontHandle));
 												break;
 											case("Alignment"):
 												int iAlignmentType							= int.Parse(node2.InnerText,CultureInfo.CurrentCulture);
-												CellData1.brickData.Alignment				= GetHrzAlignment((LVAlignment)iAlignmentType);
+												CurCellData.brickData.Alignment				= GetHrzAlignment((LVAlignment)iAlignmentType);
 												break;
 											case("CellBorders"):
 												if(int.Parse(node2.InnerText,CultureInfo.CurrentCulture) != 0)
 												{
-													CellData1.bIsCellBorder						= true;
+													CurCellData.bIsCellBorder						= true;
 												}
 												if(IsExcelExport && (int)ScaledColumns[iCurPrintCol] < (int)defaultPreviewData.minColumnWidth[iCurPrintCol])
 												{
-													CellData1.BorderWidth						= (int)defaultPreviewData.minColumnWidth[iCurPrintCol];
+													CurCellData.BorderWidth						= (int)defaultPreviewData.minColumnWidth[iCurPrintCol];
 												}
 												else
 												{
-													CellData1.BorderWidth						= (int)ScaledColumns[iCurPrintCol];
+													CurCellData.BorderWidth						= (int)ScaledColumns[iCurPrintCol];
 												}
 												break;
 											case("CellBorderTopStyle"):
 												int iTopStyle								= int.Parse(node2.InnerText,CultureInfo.CurrentCulture);
-												CellData1.TopBorder							= (BasicBorderStyle)iTopStyle;
+												CurCellData.TopBorder							= (BasicBorderStyle)iTopStyle;
 												break;
 											case("CellBorderBtmStyle"):
 												int iBottomStyle							= int.Parse(node2.InnerText,CultureInfo.CurrentCulture);
-												CellData1.BottomBorder						= (BasicBorderStyle)iBottomStyle;
+												CurCellData.BottomBorder						= (BasicBorderStyle)iBottomStyle;
 												break;
 											case("CellDispType"):
 												int iColTypeFormat							= int.Parse(node2.InnerText,CultureInfo.CurrentCulture);
-												CellData1.brickData							= SetStringFormatInfo(CellData1.brickData
+												CurCellData.brickData							= SetStringFormatInfo(CurCellData.brickData
 													,iColTypeFormat
 													,false);
 												break;
@@ -2828,14 +2828,14 @@ namespace Tallatix.Garmevo.DotNetControls
 											{
 												XmlNodeList IconInfo = node2.ChildNodes;
 											
-												if(CellData1.ImageList == null)
+												if(CurCellData.ImageList == null)
 												{
-													CellData1.ImageList	= new ArrayList();
+													CurCellData.ImageList	= new ArrayList();
 												}
-												CellData1.ImageList.Add(-1);
-												CellData1.ImageList.Add(-1);
-												CellData1.ImageList.Add(-1);
-												CellData1.ImageList.Add(-1);
+												CurCellData.ImageList.Add(-1);
+												CurCellData.ImageList.Add(-1);
+												CurCellData.ImageList.Add(-1);
+												CurCellData.ImageList.Add(-1);
 
 												int iIndex = 0,iEnd=0;
 
@@ -2883,40 +2883,40 @@ namespace Tallatix.Garmevo.DotNetControls
 														iconIds.Add(iIconId);
 													}
 												
-													CellData1.ImageList.Insert(iIndex, iIconId);
+													CurCellData.ImageList.Insert(iIndex, iIconId);
 
-													CellData1.bOnlyText		= false;
+													CurCellData.bOnlyText		= false;
 													iIndex					= 0;
 												}
-												int iListCount = CellData1.ImageList.Count-1;
+												int iListCount = CurCellData.ImageList.Count-1;
 												while(iListCount > iEnd)
 												{
-													CellData1.ImageList.RemoveAt(iListCount);
+													CurCellData.ImageList.RemoveAt(iListCount);
 													iListCount--;
 												}
 												break;
 											}
 											case("TreeIcon"):
 											{
-												CellData1.brickData.treeImageIndex	= int.Parse(node2.InnerText,CultureInfo.CurrentCulture);
+												CurCellData.brickData.treeImageIndex	= int.Parse(node2.InnerText,CultureInfo.CurrentCulture);
 
 												// Retrieve the tree icon																	
 												PrintDialogActionEventArgs kArgs	
 													= new PrintDialogActionEventArgs
 													(PrintDialogActionType.GetIconBitmap,
-													CellData1.brickData.treeImageIndex);
+													CurCellData.brickData.treeImageIndex);
 												RaiseActionEvent(null, kArgs);
 												Bitmap kFromBitmap	= 
 													Image.FromHbitmap(kArgs.HandleBitmap);
 												Color kTransparent	= kFromBitmap.GetPixel(1,1);
 												kFromBitmap.MakeTransparent(kTransparent);
 
-												if(null != CellData1.brickData.treeImage)
+												if(null != CurCellData.brickData.treeImage)
 												{
-													CellData1.brickData.treeImage.Dispose();
-													CellData1.brickData.treeImage = null;
+													CurCellData.brickData.treeImage.Dispose();
+													CurCellData.brickData.treeImage = null;
 												}
-												CellData1.brickData.treeImage	= kFromBitmap;
+												CurCellData.brickData.treeImage	= kFromBitmap;
 												break;
 											}
 											case("VColIndex"):
@@ -2942,26 +2942,26 @@ namespace Tallatix.Garmevo.DotNetControls
 				// decremented because the loop has already moved past the last column.
 				if((int)fTotalColWidth != 0)
 				{
-					CellData1.brickData.Width				= fTotalColWidth;
-					CellData1.brickData.xCord				= iPageXCord;
+					CurCellData.brickData.Width				= fTotalColWidth;
+					CurCellData.brickData.xCord				= iPageXCord;
 					
 					// Decrement the column then draw the String
 					iCurPrintCol--;
 					
-					DrawCellArea(gr, CellData1,iCurPrintCol,iVirtualColIndex,iVirtualBrdColIndex,true,
+					DrawCellArea(gr, CurCellData,iCurPrintCol,iVirtualColIndex,iVirtualBrdColIndex,true,
 						ref  fCellHeight,ref DetailAreaRow,ref iCellCountinRow);
-					CellData1.brickData.treeImageIndex	= -1;
-					iPageXCord 									     += (int)CellData1.brickData.Width;
+					CurCellData.brickData.treeImageIndex	= -1;
+					iPageXCord 									     += (int)CurCellData.brickData.Width;
 
-					if(CellData1.bOnlyText == false)
+					if(CurCellData.bOnlyText == false)
 					{
-						CellData1.ImageList.Clear();
-						CellData1.bOnlyText = true;
+						CurCellData.ImageList.Clear();
+						CurCellData.bOnlyText = true;
 					}
-					CellData1.brickData		= CellDataInfo;
-					CellData1.bOnlyText		= true;
-					CellData1.BottomBorder	= BasicBorderStyle.None;
-					CellData1.TopBorder		= BasicBorderStyle.None;
+					CurCellData.brickData		= CellDataInfo;
+					CurCellData.bOnlyText		= true;
+					CurCellData.BottomBorder	= BasicBorderStyle.None;
+					CurCellData.TopBorder		= BasicBorderStyle.None;
 
 					bCellHaveValue			= false;
 				}

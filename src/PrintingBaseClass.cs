@@ -1237,14 +1237,14 @@ namespace Tallatix.Garmevo.DotNetControls
                         break;
 
                     case BasicBorderStyle.Double:
-                        DevExpress.XtraPrinting.TextBrick textBrick1 = new DevExpress.XtraPrinting.TextBrick();
-                        textBrick1.Rect = new RectangleF(cBrickData.brickData.xCord + fXposO, (float)(fYpos - 2.5), fWidth, 2.5f);
-                        textBrick1.BorderColor = Color.Black;
-                        textBrick1.BorderStyle = (BrickBorderStyle)4;
-                        textBrick1.BorderWidth = 1;
-                        textBrick1.Sides = BorderSide.Top | BorderSide.Bottom;
-                        textBrick1.BackColor = cBrickData.brickData.BkgColor;
-                        arrBorderBrick.Add(textBrick1);
+                        DevExpress.XtraPrinting.TextBrick bottomTextBrick = new DevExpress.XtraPrinting.TextBrick();
+                        bottomTextBrick.Rect = new RectangleF(cBrickData.brickData.xCord + fXposO, (float)(fYpos - 2.5), fWidth, 2.5f);
+                        bottomTextBrick.BorderColor = Color.Black;
+                        bottomTextBrick.BorderStyle = (BrickBorderStyle)4;
+                        bottomTextBrick.BorderWidth = 1;
+                        bottomTextBrick.Sides = BorderSide.Top | BorderSide.Bottom;
+                        bottomTextBrick.BackColor = cBrickData.brickData.BkgColor;
+                        arrBorderBrick.Add(bottomTextBrick);
                         break;
 
                     case BasicBorderStyle.Bold:

@@ -456,10 +456,10 @@ namespace Tallatix.Garmevo.DotNetControls
                 EO.Text.Separator = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
                 EO.Image.Format = (DevExpress.Drawing.DXImageFormat)System.Drawing.Imaging.ImageFormat.Bmp;
 
-                SaveFileDialog saveFileDialog1 = new SaveFileDialog();
-                saveFileDialog1.RestoreDirectory = true;
-                saveFileDialog1.AddExtension = true;
-                saveFileDialog1.OverwritePrompt = true;
+                SaveFileDialog saveFileDialog = new SaveFileDialog();
+                saveFileDialog.RestoreDirectory = true;
+                saveFileDialog.AddExtension = true;
+                saveFileDialog.OverwritePrompt = true;
 
                 string strFileNameToSave = PrintPreview.RetrieveReportName();
                 if (strFileNameToSave != null && strFileNameToSave.Length > 0)
@@ -474,24 +474,24 @@ namespace Tallatix.Garmevo.DotNetControls
                     strFileNameToSave = strFileNameToSave + "_";
 
                     strFileNameToSave = strFileNameToSave + DateTime.UtcNow.ToLocalTime().ToString("yyyyMMdd_HHmmss");
-                    saveFileDialog1.FileName = strFileNameToSave;
+                    saveFileDialog.FileName = strFileNameToSave;
                 }
 
                 // Without a report name, a fixed default file name is used.
-                if (saveFileDialog1.FileName.Length == 0)
+                if (saveFileDialog.FileName.Length == 0)
                 {
-                    saveFileDialog1.FileName = "Bericht";
+                    saveFileDialog.FileName = "Bericht";
                 }
 
-                saveFileDialog1.InitialDirectory = strDirPath;
+                saveFileDialog.InitialDirectory = strDirPath;
 
                 switch (iIndex)
                 {
                     case (int)ExportType.Csv:
                         EO.Csv.Encoding = System.Text.Encoding.Unicode;
 						EO.Csv.Separator = System.Globalization.CultureInfo.CurrentCulture.TextInfo.ListSeparator;
-                        saveFileDialog1.Filter = "CSV (*.csv)|*.csv";
-                        if (DialogResult.OK == saveFileDialog1.ShowDialog())
+                        saveFileDialog.Filter = "CSV (*.csv)|*.csv";
+                        if (DialogResult.OK == saveFileDialog.ShowDialog())
                         {
                             // CSV is rebuilt as a flat list before export, and Excel exports set
                             // the report's Excel flag. The link content is cleared and recreated
@@ -501,8 +501,8 @@ namespace Tallatix.Garmevo.DotNetControls
                             link.CreateDocument();
                             try
                             {
-                                printingSystem.ExportToCsv(saveFileDialog1.FileName);
-                                strFolder = Path.GetDirectoryName(saveFileDialog1.FileName);
+                                printingSystem.ExportToCsv(saveFileDialog.FileName);
+                                strFolder = Path.GetDirectoryName(saveFileDialog.FileName);
                                 bIsConfirm = true;
                             }
                             catch (Exception exception)
@@ -531,16 +531,16 @@ namespace Tallatix.Garmevo.DotNetControls
                             {
                                 EO.Text.QuoteStringsWithSeparators = true;
                                 EO.Xls.ShowGridLines = true;
-                                saveFileDialog1.Filter = "Tabellenkalkulation (*.xls)|*.xls";
-                                if (DialogResult.OK == saveFileDialog1.ShowDialog())
+                                saveFileDialog.Filter = "Tabellenkalkulation (*.xls)|*.xls";
+                                if (DialogResult.OK == saveFileDialog.ShowDialog())
                                 {
                                     PrintPreview.SetExcelExportFlag();
                                     link.PrintingSystem.ClearContent();
                                     link.CreateDocument();
                                     try
                                     {
-                                        printingSystem.ExportToXls(saveFileDialog1.FileName);
-                                        strFolder = Path.GetDirectoryName(saveFileDialog1.FileName);
+                                        printingSystem.ExportToXls(saveFileDialog.FileName);
+                                        strFolder = Path.GetDirectoryName(saveFileDialog.FileName);
                                         bIsConfirm = true;
                                     }
                                     catch (Exception exception)
@@ -559,16 +559,16 @@ namespace Tallatix.Garmevo.DotNetControls
                         {
                             EO.Text.QuoteStringsWithSeparators = true;
                             EO.Xls.ShowGridLines = true;
-                            saveFileDialog1.Filter = "Tabellenkalkulation (*.xlsx)|*.xlsx";
-                            if (DialogResult.OK == saveFileDialog1.ShowDialog())
+                            saveFileDialog.Filter = "Tabellenkalkulation (*.xlsx)|*.xlsx";
+                            if (DialogResult.OK == saveFileDialog.ShowDialog())
                             {
                                 PrintPreview.SetExcelExportFlag();
                                 link.PrintingSystem.ClearContent();
                                 link.CreateDocument();
                                 try
                                 {
-                                    printingSystem.ExportToXlsx(saveFileDialog1.FileName);
-                                    strFolder = Path.GetDirectoryName(saveFileDialog1.FileName);
+                                    printingSystem.ExportToXlsx(saveFileDialog.FileName);
+                                    strFolder = Path.GetDirectoryName(saveFileDialog.FileName);
                                     bIsConfirm = true;
                                 }
                                 catch (Exception exception)
@@ -582,7 +582,7 @@ namespace Tallatix.Garmevo.DotNetControls
                         }
                         break;
                     case (int)ExportType.Img:
-                        saveFileDialog1.Filter =
+                        saveFileDialog.Filter =
                             "BMP Bitmap Format (*.bmp)|*.bmp " +
                             "|GIF Graphics Interchange Format (*.gif) | *.gif " +
                             "|JPEG File Interchange Format (*.jpg) | *.jpg " +
@@ -591,29 +591,29 @@ namespace Tallatix.Garmevo.DotNetControls
                             "|EMF Enhanced Windows Metadatei (*.emf)|*.emf " +
                             "|WMF Windows Metadatei (*.wmf) |*.wmf";
 
-                        if (DialogResult.OK == saveFileDialog1.ShowDialog())
+                        if (DialogResult.OK == saveFileDialog.ShowDialog())
                         {
-                            EO.Image.Format = (DevExpress.Drawing.DXImageFormat)Utilities.GetImageFormat(saveFileDialog1.FileName);
-                            printingSystem.ExportToImage(saveFileDialog1.FileName);
-                            strFolder = Path.GetDirectoryName(saveFileDialog1.FileName);
+                            EO.Image.Format = (DevExpress.Drawing.DXImageFormat)Utilities.GetImageFormat(saveFileDialog.FileName);
+                            printingSystem.ExportToImage(saveFileDialog.FileName);
+                            strFolder = Path.GetDirectoryName(saveFileDialog.FileName);
                             bIsConfirm = true;
                         }
                         break;
                     case (int)ExportType.Pdf:
                         EO.Pdf.Compressed = true;
                         EO.Pdf.ImageQuality = PdfJpegImageQuality.Medium;
-                        saveFileDialog1.Filter = "PDF (*.pdf)|*.pdf";
+                        saveFileDialog.Filter = "PDF (*.pdf)|*.pdf";
                         // A non-empty strFileName exports the PDF straight to that path with no
                         // dialog. Errors there are not shown to the user; they reach the outer
                         // handler, which only logs them.
                         if (!bHasFileName)
                         {
-                            if (DialogResult.OK == saveFileDialog1.ShowDialog())
+                            if (DialogResult.OK == saveFileDialog.ShowDialog())
                             {
                                 try
                                 {
-                                    printingSystem.ExportToPdf(saveFileDialog1.FileName);
-                                    strFolder = Path.GetDirectoryName(saveFileDialog1.FileName);
+                                    printingSystem.ExportToPdf(saveFileDialog.FileName);
+                                    strFolder = Path.GetDirectoryName(saveFileDialog.FileName);
                                     bIsConfirm = true;
                                 }
                                 catch (Exception exception)
@@ -632,13 +632,13 @@ namespace Tallatix.Garmevo.DotNetControls
                         }
                         break;
                     case (int)ExportType.Rtf:
-                        saveFileDialog1.Filter = "Rich-Text-Format (*.rtf)|*.rtf";
-                        if (DialogResult.OK == saveFileDialog1.ShowDialog())
+                        saveFileDialog.Filter = "Rich-Text-Format (*.rtf)|*.rtf";
+                        if (DialogResult.OK == saveFileDialog.ShowDialog())
                         {
                             try
                             {
-                                printingSystem.ExportToRtf(saveFileDialog1.FileName);
-                                strFolder = Path.GetDirectoryName(saveFileDialog1.FileName);
+                                printingSystem.ExportToRtf(saveFileDialog.FileName);
+                                strFolder = Path.GetDirectoryName(saveFileDialog.FileName);
                                 bIsConfirm = true;
                             }
                             catch (Exception exception)
@@ -651,13 +651,13 @@ namespace Tallatix.Garmevo.DotNetControls
                         }
                         break;
                     case (int)ExportType.Text:
-                        saveFileDialog1.Filter = "Textdatei (*.txt)|*.txt";
-                        if (DialogResult.OK == saveFileDialog1.ShowDialog())
+                        saveFileDialog.Filter = "Textdatei (*.txt)|*.txt";
+                        if (DialogResult.OK == saveFileDialog.ShowDialog())
                         {
                             try
                             {
-                                printingSystem.ExportToText(saveFileDialog1.FileName);
-                                strFolder = Path.GetDirectoryName(saveFileDialog1.FileName);
+                                printingSystem.ExportToText(saveFileDialog.FileName);
+                                strFolder = Path.GetDirectoryName(saveFileDialog.FileName);
                                 bIsConfirm = true;
                             }
                             catch (Exception exception)
@@ -701,11 +701,11 @@ namespace Tallatix.Garmevo.DotNetControls
                 // and never for CSV. Otherwise bIsOpenExportedFile opens strFileName, which may be
                 // null or empty when no direct path was given.
                 if (iIndex != (int)ExportType.Csv && iIndex != (int)ExportType.SendExcel && iIndex != (int)ExportType.SendPdf
-                    && saveFileDialog1.FileName.Length != 0
+                    && saveFileDialog.FileName.Length != 0
                     && !bHasFileName
                     && bIsConfirm)
                 {
-                    Utilities.OpenExportedFile(saveFileDialog1.FileName);
+                    Utilities.OpenExportedFile(saveFileDialog.FileName);
                 }
                 else if (bIsOpenExportedFile)
                 {
