@@ -287,8 +287,6 @@ namespace Tallatix.Garmevo.DotNetControls
                 PrintingBaseClass.BrickData[] brkData = new PrintingBaseClass.BrickData[ciNoHdrArea];
                 Font[] font = new Font[ciNoHdrArea];
 
-                int numOfRepHdrAreas = ciNoHdrArea;
-
                 fPageWidth = gr.ClientPageSize.Width;
 
                 if (this.ReportHeaderData == null)
@@ -370,7 +368,7 @@ namespace Tallatix.Garmevo.DotNetControls
 
                     //Begin Processing
 
-                    float w = fPageWidth / numOfRepHdrAreas;
+                    float w = fPageWidth / ciNoHdrArea;
                     float row_height = 0;
 
                     for (int i = 0; i < ciNoHdrArea; i++)
@@ -643,7 +641,6 @@ namespace Tallatix.Garmevo.DotNetControls
 
                 float x_cord = 0;
                 float y_cord = 0;
-                int cellIndex = 0;
 
                 foreach (XmlNode hdrRow in this.PageHeaderData)
                 {
@@ -674,7 +671,6 @@ namespace Tallatix.Garmevo.DotNetControls
                                     case "Cells":
 
                                         XmlNodeList hdrNodeLst = padDataNode.ChildNodes;
-                                        cellIndex = 0;
 
                                         foreach (XmlNode cellNode in hdrNodeLst)
                                         {
@@ -724,14 +720,11 @@ namespace Tallatix.Garmevo.DotNetControls
                                             }
                                             else
                                                 tableRow.Bricks.Add(this.CreateTextBrick(brktemp, ref row_height));
-
-                                            cellIndex++;
                                         }
                                         break;
 
                                 }
                             }
-                            cellIndex = 0;
                             foreach (Brick brick in tableRow.Bricks)
                             {
                                 float x = brick.Rect.Width;
@@ -739,7 +732,6 @@ namespace Tallatix.Garmevo.DotNetControls
                                 brick.Rect = new System.Drawing.RectangleF(x_cord, y_cord, x, y);
                                 gr.DrawBrick(brick);
                                 x_cord += x;
-                                cellIndex++;
                             }
 
                             break;
@@ -747,7 +739,6 @@ namespace Tallatix.Garmevo.DotNetControls
                     y_cord += row_height;
                     row_height = 0;
                     x_cord = 0;
-                    cellIndex = 0;
                 }
                 float brickHeight = 0;
                 PrintingBaseClass.BrickData tempText = PrintingBaseClass.SetDefaultBrickData();
