@@ -119,10 +119,8 @@ namespace Tallatix.Garmevo.DotNetControls
                 else if (_touchlessLibManager.Cameras.Count > 1)
                 {
                     var cameraSelect = new QRCodeScannerCameraSelection(cameraName);
-                    // This local shadows the field result, so the scanned data is not touched
-                    // here.
-                    DialogResult result = cameraSelect.ShowDialog();
-                    if (result == DialogResult.OK)
+                    DialogResult selectionResult = cameraSelect.ShowDialog();
+                    if (selectionResult == DialogResult.OK)
                     {
                         if(cameraSelect.SelectedCamera != null)
                         {
