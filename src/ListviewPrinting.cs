@@ -139,7 +139,7 @@ namespace Tallatix.Garmevo.DotNetControls
 		XmlNodeList				RowData;
 		XmlNodeList				ReportInfo;
 		XmlNodeList				ColumnsData;
-		XmlNodeList				ExtaInfoData;
+		XmlNodeList				ExtraInfoData;
 		TableRow				ColFooterRow;
 		string					szReportName;
 		string					szReportDesc;
@@ -297,7 +297,7 @@ namespace Tallatix.Garmevo.DotNetControls
 								break;
 							}
 							case("ExtraInfo"):
-								ExtaInfoData = xmlMemberNode.ChildNodes;
+								ExtraInfoData = xmlMemberNode.ChildNodes;
 								break;
 							case("GraphData"):
 							{
@@ -559,8 +559,8 @@ namespace Tallatix.Garmevo.DotNetControls
 		{
 			try
 			{
-				float fDiffernceCorectionFactor	= 0;
-				int iColumCountFoMinCorrection	= 0;
+				float fDifferenceCorrectionFactor	= 0;
+				int iColumnCountForMinCorrection	= 0;
 				// -1 resets to the unscaled widths. -2 (ciUseCurSizeFactor) keeps the current
 				// factor. Any other value is treated as the page width to fit.
 				if(fPagewidth == -1)
@@ -604,15 +604,15 @@ namespace Tallatix.Garmevo.DotNetControls
 						IsExcelExport)
 					{
 						// Each width raised to its minimum adds to the overflow in
-						// fDiffernceCorectionFactor. Example: scaled 30 with minimum 50 adds 20.
+						// fDifferenceCorrectionFactor. Example: scaled 30 with minimum 50 adds 20.
 						if((int)ScaledColumns[iScaleCount] < (int)defaultPreviewData.minColumnWidth[iScaleCount])
 						{
-							(fDiffernceCorectionFactor) +=	((int)defaultPreviewData.minColumnWidth[iScaleCount] - 
+							(fDifferenceCorrectionFactor) +=	((int)defaultPreviewData.minColumnWidth[iScaleCount] - 
 								(int)ScaledColumns[iScaleCount]);
 
 							// Increase the width of the columns to make up for the changes in the scale factor
 							ScaledColumns[iScaleCount] = (int)defaultPreviewData.minColumnWidth[iScaleCount];
-							iColumCountFoMinCorrection++;
+							iColumnCountForMinCorrection++;
 						}
 					}
 					
@@ -622,13 +622,13 @@ namespace Tallatix.Garmevo.DotNetControls
 				// columns that were not raised. Example: 40 overflow over 8 uncorrected columns
 				// takes 5 from each qualifying column. If every column was corrected, the divisor
 				// is zero.
-				if(iColumCountFoMinCorrection > 0 && ((int)fDiffernceCorectionFactor !=0) &&
+				if(iColumnCountForMinCorrection > 0 && ((int)fDifferenceCorrectionFactor !=0) &&
 						fPagewidth != -1 && !IsExcelExport)
 				{
 					// Correct the  scale factor to fit the data into the page
 					iTotalScaledColumnWidth = 0;
-					fDiffernceCorectionFactor = fDiffernceCorectionFactor/
-													(defaultPreviewData.columnWidth.Count - iColumCountFoMinCorrection);
+					fDifferenceCorrectionFactor = fDifferenceCorrectionFactor/
+													(defaultPreviewData.columnWidth.Count - iColumnCountForMinCorrection);
 					for(int iScaleCount=0;iScaleCount<defaultPreviewData.columnWidth.Count;iScaleCount++)
 					{
 						// Only Excel-only columns still below their minimum are shrunk here, so in
@@ -638,7 +638,7 @@ namespace Tallatix.Garmevo.DotNetControls
 							(int)defaultPreviewData.minColumnWidth[iScaleCount])
 						{
 							ScaledColumns[iScaleCount] = (int)ScaledColumns[iScaleCount]	-
-																(int)fDiffernceCorectionFactor;
+																(int)fDifferenceCorrectionFactor;
 						}
 						iTotalScaledColumnWidth += (int)ScaledColumns[iScaleCount];
 					}
@@ -956,7 +956,7 @@ namespace Tallatix.Garmevo.DotNetControls
 						float fTotalTextWidth = 0;
 						XmlNodeList eaRowInfo = xmlMemberNode.ChildNodes;
 						string szText				= null;
-						Font	fMesaureFont		= null;
+						Font	fMeasureFont		= null;
 						foreach (XmlNode node in eaRowInfo)
 						{
 							switch(node.Name)
@@ -969,16 +969,16 @@ namespace Tallatix.Garmevo.DotNetControls
 									// text is not measured.
 									szText		= node.InnerText;
 
-									if(fMesaureFont != null)
+									if(fMeasureFont != null)
 									{
 										if(null != szText)
 										{
-											SizeF sizeText = MeasureStringExtent(gr,szText,fMesaureFont);
+											SizeF sizeText = MeasureStringExtent(gr,szText,fMeasureFont);
 											fTotalTextWidth += sizeText.Width;
 											szText = null;
 										}
-										fMesaureFont.Dispose();
-										fMesaureFont = null;
+										fMeasureFont.Dispose();
+										fMeasureFont = null;
 									}
 									break;
 
@@ -986,18 +986,18 @@ namespace Tallatix.Garmevo.DotNetControls
 								case("CFont"):
 								case("RFont"):
 								{
-									fMesaureFont = CreateFontFromHandle(new IntPtr(long.Parse(node.InnerText,CultureInfo.CurrentCulture)));
+									fMeasureFont = CreateFontFromHandle(new IntPtr(long.Parse(node.InnerText,CultureInfo.CurrentCulture)));
 									
-									if(fMesaureFont != null)
+									if(fMeasureFont != null)
 									{
 										if(null != szText)
 										{
-											SizeF sizeText = MeasureStringExtent(gr,szText,fMesaureFont);
+											SizeF sizeText = MeasureStringExtent(gr,szText,fMeasureFont);
 											fTotalTextWidth += sizeText.Width;
 											szText = null;
 										}
-										fMesaureFont.Dispose();
-										fMesaureFont = null;
+										fMeasureFont.Dispose();
+										fMeasureFont = null;
 									}
 									break;
 								}
@@ -1194,7 +1194,7 @@ namespace Tallatix.Garmevo.DotNetControls
 		}
 		private void ProcessFooter(DevExpress.XtraPrinting.BrickGraphics gr)
 		{
-			XmlNodeList FooterInfo = ExtaInfoData;
+			XmlNodeList FooterInfo = ExtraInfoData;
 			try
 			{
 				// Draw the columns footer 
@@ -3100,13 +3100,13 @@ namespace Tallatix.Garmevo.DotNetControls
 			}
 			return kResult;
 		}
-		private static DevExpress.Utils.HorzAlignment GetHrzAlignment(LVAlignment lvAlignmnet)
+		private static DevExpress.Utils.HorzAlignment GetHrzAlignment(LVAlignment lvAlignment)
 		{
 			// Values outside the three alignments give the default alignment.
 			HorzAlignment kResult = HorzAlignment.Default;
 			try
 			{
-				switch(lvAlignmnet)
+				switch(lvAlignment)
 				{
 					case(LVAlignment.JUSTIFY_CENTER):
 						kResult = HorzAlignment.Center;
